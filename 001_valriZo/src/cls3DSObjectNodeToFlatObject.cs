@@ -21,14 +21,14 @@ namespace _valriZo
         public cls3DSObjectNodeToFlatObject(cls3DSNode node4000)
         {
             Vector3 originforgetall = new Vector3(0, 0, 0);
-            var OBJECT_VERTICES = node4000.getChildbyChunkTypeRecursive((uint)_3DSConstants.OBJECT_VERTICES);
+            var OBJECT_VERTICES = node4000.getChildbyChunkTypeRecursive((UInt16)_3DSConstants.OBJECT_VERTICES);
             // Without vertices or faces there is no mesh to build, so the constructor returns
             // early and vertices4 and indices4 stay null.
             if (OBJECT_VERTICES == null)
             {
                 return;
             }
-            var OBJECT_FACES = node4000.getChildbyChunkTypeRecursive((uint)_3DSConstants.OBJECT_FACES);
+            var OBJECT_FACES = node4000.getChildbyChunkTypeRecursive((UInt16)_3DSConstants.OBJECT_FACES);
             // Same early return as above.
             if (OBJECT_FACES == null)
             {
@@ -36,7 +36,7 @@ namespace _valriZo
             }
             cls3DSNode4110VertexList vertexlist = new cls3DSNode4110VertexList(OBJECT_VERTICES);
             cls3DSNode4120FaceList FaceList = new cls3DSNode4120FaceList(OBJECT_FACES);
-            var vertextexturecoordinateslist = node4000.getChildbyChunkTypeRecursive((uint)_3DSConstants.OBJECT_MAPPINGCOORDINATES);
+            var vertextexturecoordinateslist = node4000.getChildbyChunkTypeRecursive((UInt16)_3DSConstants.OBJECT_MAPPINGCOORDINATES);
             cls3DSNode4140VertexMappingCoordinates VertexCoordinateslist = null;
             // Mapping coordinates are optional. When they are absent, every corner gets texture
             // coordinate (0,0).
@@ -44,7 +44,7 @@ namespace _valriZo
             {
                 VertexCoordinateslist = new cls3DSNode4140VertexMappingCoordinates(vertextexturecoordinateslist);
             }
-            var OBJECT_MESH_MATRIX = node4000.getChildbyChunkTypeRecursive((uint)_3DSConstants.OBJECT_MESH_MATRIX);
+            var OBJECT_MESH_MATRIX = node4000.getChildbyChunkTypeRecursive((UInt16)_3DSConstants.OBJECT_MESH_MATRIX);
             if (OBJECT_MESH_MATRIX != null)
             {
                 cls3DSNode4160MeshMatrix meshmatrix = new cls3DSNode4160MeshMatrix(OBJECT_MESH_MATRIX);
@@ -182,7 +182,7 @@ namespace _valriZo
             myVertexBuffer4 = new VertexBuffer(device, VertexPositionNormalTexture.VertexDeclaration, vertices4.Length, BufferUsage.WriteOnly);
             myVertexBuffer4.SetData(vertices4);
             // 32-bit indices; XNA 4 allows these only on the HiDef profile.
-            myIndexBuffer4 = new IndexBuffer(device, typeof(int), indices4.Length, BufferUsage.WriteOnly);
+            myIndexBuffer4 = new IndexBuffer(device, IndexElementSize.ThirtyTwoBits, indices4.Length, BufferUsage.WriteOnly);
             myIndexBuffer4.SetData(indices4);
         }
     }

@@ -277,7 +277,7 @@ namespace DemoScreensinc
                 myVertexBuffer.SetData(vertices);
 
                 myIndexBuffer = new IndexBuffer(
-                device, typeof(int), indices.Length, BufferUsage.WriteOnly);
+                device, IndexElementSize.ThirtyTwoBits, indices.Length, BufferUsage.WriteOnly);
                 myIndexBuffer.SetData(indices);
             }
 

@@ -3,9 +3,7 @@ using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.Content;
-using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Input;
-using Microsoft.Xna.Framework.Storage;
 using Microsoft.Xna.Framework.Media;
 using System.Collections.Generic;
 
@@ -63,7 +61,7 @@ namespace DemoScreensinc
             {
                 myVertexBuffer = new VertexBuffer(device, VertexPositionNormalTexture.VertexDeclaration, lstV.Length, BufferUsage.WriteOnly);
                 myVertexBuffer.SetData(lstV);
-                myIndexBuffer = new IndexBuffer(device, typeof(int), lstI.Length, BufferUsage.WriteOnly);
+                myIndexBuffer = new IndexBuffer(device, IndexElementSize.ThirtyTwoBits, lstI.Length, BufferUsage.WriteOnly);
                 myIndexBuffer.SetData(lstI);
             }
 

@@ -4,14 +4,13 @@ using System.Linq;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.Content;
-using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 
 
 using Qualetix;
 using _valriZo;
-using demoscreensinc;
+using DemoScreensinc;
 using Microsoft.Xna.Framework.Media;
 
 using Galvaria;
@@ -94,6 +93,8 @@ namespace ModelTest
         {
 
             graphics = new GraphicsDeviceManager(this);
+            // XNA's HiDef profile: the meshes use 32-bit index buffers.
+            graphics.GraphicsProfile = GraphicsProfile.HiDef;
 
             // Small first window for the start menu; the chosen mode is applied only when the user
             // starts.
@@ -343,7 +344,7 @@ namespace ModelTest
                 if (!loadercollection.ExecutedAll())
                 {
                     var mode = loadercollection.getMode();
-                    if (mode == enmLoaderCollectionMode.GetSinglesFirst)
+                    if (mode == enmLoaderCollectionMode.elcm_ShowProgress)
                     {
                         var s1 = loadercollection.GetNameNextSingleExecute();
                         this.screen0.fProgressPercent = loadercollection.GetProgress();
@@ -351,7 +352,7 @@ namespace ModelTest
                     
                     }
 
-                    if(mode == enmLoaderCollectionMode.ExecuteSinglesFirst)
+                    if(mode == enmLoaderCollectionMode.elcm_SingleExecute)
                     {
                         loadercollection.SingleExecute();
                     }

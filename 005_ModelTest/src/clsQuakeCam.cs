@@ -2,7 +2,6 @@ using System;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.Content;
-using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Media;
 using Microsoft.Xna.Framework.Graphics;
@@ -61,7 +60,7 @@ namespace ModelTest
             lcLines = new clsLinesCol();
 
             // One collision line from x -10 to 10 at z 0, with a player radius of 4.
-            lcLines.lstLines.Add(new Line(-10, 0, 10, 0, "red", LineMode.hidden, "hidden line"));
+            lcLines.lstLines.Add(new Line(-10, 0, 10, 0, "red", LineMode.wall, "hidden line"));
             lcLines.playerradius = 4;
         }
 

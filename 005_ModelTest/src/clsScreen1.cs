@@ -333,7 +333,7 @@ namespace ModelTest
 							}
 					// Segments without a door get a null tag, so the collision loop in Update
 					// ignores them.
-					quakecam.lcLines.lstLines.Add( new Line( p.X, p.Z, p2.X, p2.Z, "red", LineMode.DEFAULT, doors[i] == "" ? null : doors[i] ) );
+					quakecam.lcLines.lstLines.Add( new Line( p.X, p.Z, p2.X, p2.Z, "red", LineMode.wall, doors[i] == "" ? null : doors[i] ) );
 				}
 			}
 		}
@@ -351,7 +351,7 @@ namespace ModelTest
 				float endradians = MathHelper.TwoPi * (float)(i + 1) / (float)lines;
 				Vector3 p = startvector.Vector3RotateY( startradians );
 				Vector3 p2 = startvector.Vector3RotateY( endradians );
-				quakecam.lcLines.lstLines.Add( new Line( p.X, p.Z, p2.X, p2.Z, "red" ) );
+				quakecam.lcLines.lstLines.Add( new Line( p.X, p.Z, p2.X, p2.Z, "red", LineMode.wall ) );
 			}
 		}
 
@@ -478,8 +478,8 @@ namespace ModelTest
 				this.sngDoor1 = Content.Load<Song>( "curve" );
 				// The precalculated FFT data is tied to each Song object, so it has to be loaded
 				// after the songs.
-				volumechooser.LoadPrecalcFFT( sngDoor0, "Content\\01_InfinBand.1.1t15" );
-				volumechooser.LoadPrecalcFFT( sngDoor1, "Content\\01_curve.1.1t15" );
+				volumechooser.LoadPrecalcFFT( sngDoor0, "Content/01_InfinBand.1.1t15" );
+				volumechooser.LoadPrecalcFFT( sngDoor1, "Content/01_curve.1.1t15" );
 			}, "Loading songs" );
 
 			this.loader.X( delegate()
@@ -639,7 +639,7 @@ namespace ModelTest
 				this.objectParticle.eff = effectParticle;
 				this.objectParticle.texture = t2dMain;
 
-				string filename = "Content\\CHRMFACE.3DS";
+				string filename = "Content/CHRMFACE.3DS";
 				FileStream fs = System.IO.File.OpenRead( filename );
 				BinaryReader reader = new System.IO.BinaryReader( fs );
 				this.parser.Parse( reader );

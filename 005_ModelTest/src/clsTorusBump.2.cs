@@ -94,7 +94,7 @@ namespace ModelTest
                 // finished before this point.
                 myVertexBuffer = new VertexBuffer(device, VertexPositionNormalTextureTangent.VertexDeclaration, vertices.Length, BufferUsage.WriteOnly);
                 myVertexBuffer.SetData(vertices);
-                myIndexBuffer = new IndexBuffer(device, typeof(int), indices.Length, BufferUsage.WriteOnly);
+                myIndexBuffer = new IndexBuffer(device, IndexElementSize.ThirtyTwoBits, indices.Length, BufferUsage.WriteOnly);
                 myIndexBuffer.SetData(indices);
             }
 

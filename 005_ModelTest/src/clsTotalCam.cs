@@ -19,7 +19,7 @@ namespace ModelTest
         // 4: quitanim          (end on space)
         // 5: leaving door
         // 6: left door
-        public TotalCamMode special_animating = TotalCamMode.Normal;
+        public TotalCamMode special_animating = TotalCamMode.Free;
         private int special_frame;
         private int quittingframesleft;
 
@@ -77,7 +77,7 @@ namespace ModelTest
         {
             const int entertimeinframes = 200;
 
-            if (special_animating == TotalCamMode.Normal)
+            if (special_animating == TotalCamMode.Free)
             {
                 cqcQuakeCam.Update(win);
             }

@@ -2,7 +2,6 @@ using System;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.Content;
-using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Media;
 using Microsoft.Xna.Framework.Graphics;
@@ -45,7 +44,7 @@ namespace ModelTest
         /// <summary>
         /// Interpolates between two values using a linear function by a given amount.
         /// </summary>
-        public static Vector3 Lerp(Vector3 from, Vector3 to, float amount)
+        public static Vector3 Lerp(this Vector3 from, Vector3 to, float amount)
         {
             return from + (to - from) * amount;
         }
