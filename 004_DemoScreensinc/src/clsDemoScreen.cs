@@ -8,7 +8,8 @@ using Qualetix;
 namespace DemoScreensinc
 {
     /// <summary>
-    /// Coloured test rectangle; Update, FadeOut and Render do nothing, so only Init has an effect.
+    /// Coloured test rectangle, drawn by Render while the door is open; Update and FadeOut do
+    /// nothing.
     /// </summary>
     public class clsDemoScreen : IDemo
     {
@@ -66,6 +67,21 @@ namespace DemoScreensinc
 
         public void Render(GraphicsDevice device, clsAspect aspect, Matrix projection, Matrix view, bool doorisopen, clsVolumeChooser volumechooser)
         {
+            if (!doorisopen)
+            {
+                return;
+            }
+
+            effectColored.Parameters["xProjection"].SetValue(projection);
+            effectColored.Parameters["xView"].SetValue(view);
+            effectColored.Parameters["xWorld"].SetValue(dsbScreenBase.mtxDoorWorld);
+
+            effectColored.CurrentTechnique = effectColored.Techniques["Technique1"];
+            foreach (EffectPass pass in effectColored.CurrentTechnique.Passes)
+            {
+                pass.Apply();
+                device.DrawUserIndexedPrimitives(PrimitiveType.TriangleList, vertices, 0, vertices.Length, indices, 0, indices.Length / 3);
+            }
         }
     }
 }

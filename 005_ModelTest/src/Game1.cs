@@ -401,7 +401,7 @@ namespace ModelTest
                 screen1.Draw(gameTime, this.GraphicsDevice, this.spriteBatch, aspect);
                 this.GraphicsDevice.DepthStencilState = depthStencilState2;
                 this.GraphicsDevice.BlendState = BlendState.AlphaBlend;
-           
+                scroller.Render(this.GraphicsDevice, projection);
                 this.GraphicsDevice.DepthStencilState = depthStencilState;
 
                 this.GraphicsDevice.BlendState = BlendState.AlphaBlend;
