@@ -142,7 +142,6 @@ namespace ModelTest.Tests
                 Func<bool, int> colouredPixels = open =>
                 {
                     device.Clear(Color.Black);
-                    device.RasterizerState = RasterizerState.CullNone;
                     demo.Render(device, new clsAspect(), projection, view, open, null);
                     return CountPixels(game, c => c.R > 100 || c.G > 100);
                 };

@@ -160,6 +160,7 @@ namespace ModelTest.Tests
             var chooser = new clsVolumeChooser();
             chooser.ConvertSmallPrecalcFFT(null, file);
             var song = (Song)System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(typeof(Song));
+            GC.SuppressFinalize(song);
             chooser.LoadPrecalcFFT(song, file + ".1t15");
             File.Delete(file);
             File.Delete(file + ".1t15");
