@@ -14,8 +14,8 @@ namespace _valriZo
     {
         public VertexBuffer myVertexBuffer4;
         public IndexBuffer myIndexBuffer4;
-        public VertexPositionNormalTexture[] vertices4;
-        public int[] indices4;
+        public VertexPositionNormalTexture[] vertices4 = new VertexPositionNormalTexture[0];
+        public int[] indices4 = new int[0];
         Random random = new Random();
 
         public cls3DSObjectNodeToFlatObject(cls3DSNode node4000)
@@ -23,7 +23,7 @@ namespace _valriZo
             Vector3 originforgetall = new Vector3(0, 0, 0);
             var OBJECT_VERTICES = node4000.getChildbyChunkTypeRecursive((UInt16)_3DSConstants.OBJECT_VERTICES);
             // Without vertices or faces there is no mesh to build, so the constructor returns
-            // early and vertices4 and indices4 stay null.
+            // early and vertices4 and indices4 stay empty.
             if (OBJECT_VERTICES == null)
             {
                 return;
@@ -178,6 +178,8 @@ namespace _valriZo
 
         public void GenerateBuffers(GraphicsDevice device)
         {
+            // An empty mesh gets no buffers.
+            if (vertices4.Length <= 0) return;
             // WriteOnly lets the driver place the buffer where the CPU cannot read it back.
             myVertexBuffer4 = new VertexBuffer(device, VertexPositionNormalTexture.VertexDeclaration, vertices4.Length, BufferUsage.WriteOnly);
             myVertexBuffer4.SetData(vertices4);

@@ -67,9 +67,9 @@ namespace Qualetix
 
             float xa = (float)iExePointer;
             float ya = (float)(lstExe.Count());
-            // Divides by count - 1, so the step before the last reports 100; with one step the
-            // result is 0 until it has run.
-            return (xa * 100.0f / (ya - 1.0f));
+            // Divides by count - 1, so the step before the last reports 100; with one step it
+            // divides by 1, so the result is 0 until it has run.
+            return (xa * 100.0f / Math.Max(ya - 1.0f, 1.0f));
         }
 
         public bool ExecutedAll()

@@ -86,16 +86,16 @@ namespace DemoScreensinc
             int sum = 0;
             for (int i = 0; i <= accuracy; i++)
                 sum += i;
-            // Next(sum-1) gives 0..118, so the last cell is never picked.
-            int pos = random.Next(sum-1);
+            // Next(sum) gives 0..119, one of the 120 cells.
+            int pos = random.Next(sum);
             int secondvalue = 0;
-            // Rows hold 15, 14, ..., 1 cells; e.g. pos 20 falls in the second row, giving (14, 1,
+            // Rows hold 15, 14, ..., 1 cells; e.g. pos 20 falls in the second row, giving (5, 1,
             // 15).
             for (int i = accuracy; i >= 1; i--)
             {
                 if (pos < i)
                 {
-                    return new TupleIntIntInt(i, secondvalue, accuracy);
+                    return new TupleIntIntInt(pos, secondvalue, accuracy);
                 }
                 pos -= i;
                 secondvalue++;

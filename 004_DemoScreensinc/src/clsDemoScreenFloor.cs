@@ -29,7 +29,7 @@ namespace DemoScreensinc
 
             // The normal is left unnormalized, so its length equals the quad's area; with xleft <
             // xright and zfar < zclose it points along +Y.
-            Vector3 normalplane = (Vector3.Cross(trf - tlf, blf - tlf));
+            Vector3 normalplane = (Vector3.Cross(blf - tlf, trf - tlf));
 
             // The tangent follows the texture U direction (tc1 to tc2), which runs from left to
             // right.

@@ -16,12 +16,12 @@ namespace DemoScreensinc
         public int uniqueIndexCount = 0;
 
         /// <summary>
-        /// Fixed capacity: steps=3 gives 8*4^3*3 = 1536 entries; at steps 7 or more the 100000-slot
-        /// arrays overflow.
+        /// Sized by the constructor from steps: 12 triangles, each split into 4^steps, three
+        /// entries each; steps=3 gives 12*4^3*3 = 2304 entries.
         /// </summary>
-        Vector3[] fullVertexList = new Vector3[100000];
-        public Vector3[] uniqueVertexList = new Vector3[100000];
-        public int[] uniqueIndexList = new int[100000];
+        Vector3[] fullVertexList;
+        public Vector3[] uniqueVertexList;
+        public int[] uniqueIndexList;
 
         Vector3 topLeftFront = new Vector3(-1, 1, -1);
         Vector3 bottomLeftFront = new Vector3(-1, -1, -1);
@@ -35,7 +35,11 @@ namespace DemoScreensinc
 
         public clsGenerateBall(int steps)
         {
-            // Each pair of calls covers one cube face, so eight triangles are passed in all.
+            int capacity = 12 * 3 * (1 << (2 * steps));
+            fullVertexList = new Vector3[capacity];
+            uniqueVertexList = new Vector3[capacity];
+            uniqueIndexList = new int[capacity];
+            // Each pair of calls covers one cube face, so twelve triangles are passed in all.
             pass(topLeftFront, bottomLeftFront, topRightFront, steps);
             pass(bottomLeftFront, bottomRightFront, topRightFront, steps);
 
@@ -116,9 +120,11 @@ namespace DemoScreensinc
             }
             else
             {
-                Vector3 p1p2 = Vector3.Lerp(p1, p2, 0.5f);
-                Vector3 p1p3 = Vector3.Lerp(p1, p3, 0.5f);
-                Vector3 p2p3 = Vector3.Lerp(p2, p3, 0.5f);
+                // (a + b) / 2 gives the same bits in either order, so a shared edge's midpoint
+                // matches in both triangles.
+                Vector3 p1p2 = (p1 + p2) / 2;
+                Vector3 p1p3 = (p1 + p3) / 2;
+                Vector3 p2p3 = (p2 + p3) / 2;
                 p1p2.Normalize();
                 p1p3.Normalize();
                 p2p3.Normalize();

@@ -231,9 +231,9 @@ namespace DemoScreensinc
                         foranglez = 255;
                     }
 
-                    // Uses 255 squared as the length so the three channels form a normal; when x
-                    // and z are both large the root argument goes negative and Sqrt gives NaN.
-                    int forangley = (int)System.Math.Sqrt(65025 - (foranglex * foranglex) - (foranglez * foranglez));
+                    // x and z lie around 128, so the third channel is 128 plus what is left of a
+                    // length of 127, never below 128; flat ground gives 255.
+                    int forangley = 128 + (int)System.Math.Sqrt(System.Math.Max(0, 16129 - (foranglex - 128) * (foranglex - 128) - (foranglez - 128) * (foranglez - 128)));
 
                     byte tmpr = (byte)foranglex;
                     byte tmpg = (byte)foranglez;

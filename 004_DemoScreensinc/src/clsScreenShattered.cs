@@ -312,14 +312,15 @@ namespace DemoScreensinc
 
         /// <summary>
         /// Moves a point slightly away from the centre: new distance is 10*(d/10)^1.0001 + 1, so d
-        /// = 100 becomes about 101.0. A point exactly on the centre gives a distance of zero and a
-        /// division by zero.
+        /// = 100 becomes about 101.0. A point exactly on the centre has no direction and stays
+        /// where it is.
         /// </summary>
         Vector2 explodevec(Vector2 v, Vector2 center)
         {
             Vector2 v2 = v;
             v2 -= center;
             float origonaldist = v2.Length();
+            if (origonaldist == 0) return v;
             float extrapower = 0.0001f;
             float newdistance = (float)Math.Pow(origonaldist / 10.0f, 1.0f + extrapower) * 10.0f + 1.0f;
 

@@ -230,7 +230,8 @@ namespace ModelTest
                 screenID--;
             }
 
-            if (keyboardState.IsKeyDown(Keys.Right) && previousKeyboardState.IsKeyUp(Keys.Right))
+            // The scene, screen 1, is only reached once every loader has run, as with start.
+            if (keyboardState.IsKeyDown(Keys.Right) && previousKeyboardState.IsKeyUp(Keys.Right) && (screenID != 0 || screen1.loader.ExecutedAll()))
             {
                 screenID++;
             }
@@ -266,13 +267,14 @@ namespace ModelTest
                         quakecam.enabled = true;
                         volumechooser.PlayMusicNow(screen1.sngMain);
                     }
-                    // A real mode sets the back-buffer size and then switches to full screen.
-                    // ToggleFullScreen applies the preferred size.
+                    // A real mode sets the back-buffer size and then switches to full screen, also
+                    // when F already did. ApplyChanges applies the preferred size.
                     if(screen0.chosenWH.Width >= 1)
                     {
                         graphics.PreferredBackBufferWidth = screen0.chosenWH.Width;
                         graphics.PreferredBackBufferHeight = screen0.chosenWH.Height;
-                        graphics.ToggleFullScreen();
+                        graphics.IsFullScreen = true;
+                        graphics.ApplyChanges();
                         screenID = 1;
                         // play sound
                         sefRespawn.Play();

@@ -640,8 +640,8 @@ namespace ModelTest
 				this.objectParticle.texture = t2dMain;
 
 				string filename = "Content/CHRMFACE.3DS";
-				FileStream fs = System.IO.File.OpenRead( filename );
-				BinaryReader reader = new System.IO.BinaryReader( fs );
+				using FileStream fs = System.IO.File.OpenRead( filename );
+				using BinaryReader reader = new System.IO.BinaryReader( fs );
 				this.parser.Parse( reader );
 
 				// Only the first mesh node that has a 0x4100 child is turned into the drawable

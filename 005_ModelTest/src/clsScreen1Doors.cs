@@ -49,7 +49,7 @@ namespace ModelTest
 
         public void EnterDoor(int newdoorid)
         {
-            if (newdoorid != doorid)
+            if (newdoorid != wanteddoorid)
             {
                 wanteddoorid = newdoorid;
                 wanteddoorheight = 1;

@@ -190,8 +190,8 @@ namespace ModelTest
                     if (rvy < 0) { rvy = 0; }
                     if (rvy > 255) { rvy = 255; }
 
-                    //z = sqrt(255^2 - x^2 - y^2)
-                    int rvw = (int)Math.Sqrt(65025 - rvz * rvz - rvy * rvy);
+                    //z = 128 + sqrt(127^2 - (x-128)^2 - (y-128)^2), at least 128; flat gives 255
+                    int rvw = 128 + (int)Math.Sqrt(Math.Max(0, 16129 - (rvz - 128) * (rvz - 128) - (rvy - 128) * (rvy - 128)));
 
                     byte ur, ug, ub;
 

@@ -92,9 +92,32 @@ namespace ModelTest.Tests
             Assert.All(floor.vertices, v => Assert.Equal(-4f, v.Position.Y));
             Assert.Equal(new Vector3(30, -4, 0), floor.vertices[3].Position);
             Assert.Equal(new Vector3(60, 0, 0), floor.vertices[0].Tangent);
-            Assert.Equal(3600f, floor.vertices[0].Normal.Length());
+            // Up, towards the light above the floor.
+            Assert.Equal(new Vector3(0, 3600, 0), floor.vertices[0].Normal);
             Assert.Equal(0f, Vector3.Dot(floor.vertices[0].Normal, floor.vertices[0].Tangent));
             Assert.Equal(new Vector2(1, 1), floor.vertices[3].TextureCoordinate);
+        }
+
+        [Fact]
+        public void AroundShapeScattersParticlesInsideItsTriangle()
+        {
+            var corners = new[] { Vector3.Zero, Vector3.UnitX, Vector3.UnitY }
+                .Select(p => new Qualetix.VertexPositionNormalTextureTangent(p, Vector3.UnitZ, Vector2.Zero, Vector3.UnitX)).ToArray();
+            var shape = new clsAroundShape(corners, new[] { 0, 1, 2 });
+
+            Assert.Equal(500, shape.lstParticles.Count);
+            // Points of a 15-step grid strictly before the far edge x + y = 1.
+            Assert.All(shape.lstParticles, p => Assert.InRange(p.position.X + p.position.Y, 0f, 14f / 15 + 1e-5f));
+            Assert.Contains(shape.lstParticles, p => p.position.X + p.position.Y < 0.5f);
+            Assert.All(shape.lstParticles, p => Assert.Equal(Vector3.UnitZ, p.normal));
+        }
+
+        [Fact]
+        public void BallOfSixStepsFitsItsLists()
+        {
+            var ball = new clsGenerateBall(6);
+            Assert.Equal(12 * 4096 * 3, ball.uniqueIndexCount);
+            Assert.InRange(ball.uniqueIndexList.Max(), 0, ball.uniqueVertexCount - 1);
         }
 
         [Fact]
@@ -114,12 +137,23 @@ namespace ModelTest.Tests
                 ModelTest.clsExtensions.FlipX(texture).GetData(pixels);
                 Assert.Equal(new byte[] { 20, 10, 40, 30 }, pixels.Select(c => c.R));
 
-                // Heights rise 10 to the right and 20 downwards, and wrap at the edges.
-                var expected = new[] { new Color(118, 148, 170), new Color(138, 148, 155), new Color(118, 108, 198), new Color(138, 108, 185) };
-                DemoScreensinc.clsExtensions.ConvertHeightmapToBumpmap(texture, 2).GetData(pixels);
-                Assert.Equal(expected, pixels);
-                ModelTest.clsExtensions.ConvertHeightmapToBumpmap(texture, 2).GetData(pixels);
-                Assert.Equal(expected, pixels);
+                // Heights rise 10 to the right and 20 downwards, and wrap at the edges; flat ground
+                // points straight up, and slopes past the clamp keep the up channel at 128.
+                var heights = new[] { new byte[] { 10, 20, 30, 40 }, new byte[] { 50, 50, 50, 50 }, new byte[] { 200, 0, 200, 0 } };
+                var expected = new[]
+                {
+                    new[] { new Color(118, 148, 253), new Color(138, 148, 253), new Color(118, 108, 253), new Color(138, 108, 253) },
+                    new[] { new Color(128, 128, 255), new Color(128, 128, 255), new Color(128, 128, 255), new Color(128, 128, 255) },
+                    new[] { new Color(255, 128, 128), new Color(0, 128, 128), new Color(255, 128, 128), new Color(0, 128, 128) },
+                };
+                for (int i = 0; i < heights.Length; i++)
+                {
+                    texture.SetData(heights[i].Select(r => new Color(r, 0, 0)).ToArray());
+                    DemoScreensinc.clsExtensions.ConvertHeightmapToBumpmap(texture, 2).GetData(pixels);
+                    Assert.Equal(expected[i], pixels);
+                    ModelTest.clsExtensions.ConvertHeightmapToBumpmap(texture, 2).GetData(pixels);
+                    Assert.Equal(expected[i], pixels);
+                }
 
                 texture.SetData(new[] { Color.Black, Color.White, new Color(128, 0, 0), Color.Red });
                 texture.t2dBlackAndWhite2TransparentAndWhite();

@@ -1,7 +1,10 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
+using Microsoft.Xna.Framework.Input;
 using DemoScreensinc;
 using Qualetix;
 using Xunit;
@@ -64,6 +67,32 @@ namespace ModelTest.Tests
                 Assert.Equal(100f, screen0.fProgressPercent);
                 Assert.Equal(-1, screen0.chosenWH.Width);
                 Assert.Equal(0L, Field<long>(game, "screenID"));
+            });
+        }
+
+        /// <summary>
+        /// Holds a key for one frame, the way SDL's key events fill MonoGame's key list.
+        /// </summary>
+        static void PressForOneFrame(Game1 game, Keys key)
+        {
+            var keys = (List<Keys>)typeof(Keyboard).GetField("_keys", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
+            keys.Add(key);
+            try { game.RunOneFrame(); }
+            finally { keys.Remove(key); }
+            game.RunOneFrame();
+        }
+
+        [Fact]
+        public void RightArrowReachesTheSceneOnlyOnceLoaded()
+        {
+            WithGame(game =>
+            {
+                PressForOneFrame(game, Keys.Right);
+                Assert.Equal(0L, Field<long>(game, "screenID"));
+
+                RunLoader(game);
+                PressForOneFrame(game, Keys.Right);
+                Assert.Equal(1L, Field<long>(game, "screenID"));
             });
         }
 
