@@ -35,7 +35,7 @@ namespace DemoScreensinc
 
         public clsGenerateBall(int steps)
         {
-            int capacity = 12 * 3 * (1 << (2 * steps));
+            int capacity = 12 * 3 * (int)Math.Pow(4, steps);
             fullVertexList = new Vector3[capacity];
             uniqueVertexList = new Vector3[capacity];
             uniqueIndexList = new int[capacity];

@@ -98,15 +98,18 @@ namespace ModelTest.Tests
         {
             byte[] camera = Chunk(0x4000, Encoding.ASCII.GetBytes("Cam\0"), Chunk(0x4700, Floats(1, 2, 3, 4, 5, 6, 0, 45)));
             byte[] noFaces = Chunk(0x4000, Encoding.ASCII.GetBytes("Pts\0"), Chunk(0x4100, Chunk(0x4110, Data(1, 1, 2, 3))));
-            foreach (cls3DSNode node in Parse(Chunk(0x4D4D, Chunk(0x3D3D, camera, noFaces))).mainnode.getChildrenbyChunkTypeRecursive(0x4000))
+            GameThread.WithGame(game =>
             {
-                var flat = new cls3DSObjectNodeToFlatObject(node);
-                flat.RescaleToMaxSize(5);
-                Assert.Empty(flat.vertices4);
-                Assert.Empty(flat.indices4);
-                GameThread.WithGame(game => flat.GenerateBuffers(game.GraphicsDevice));
-                Assert.Null(flat.myVertexBuffer4);
-            }
+                foreach (cls3DSNode node in Parse(Chunk(0x4D4D, Chunk(0x3D3D, camera, noFaces))).mainnode.getChildrenbyChunkTypeRecursive(0x4000))
+                {
+                    var flat = new cls3DSObjectNodeToFlatObject(node);
+                    flat.RescaleToMaxSize(5);
+                    Assert.Empty(flat.vertices4);
+                    Assert.Empty(flat.indices4);
+                    flat.GenerateBuffers(game.GraphicsDevice);
+                    Assert.Null(flat.myVertexBuffer4);
+                }
+            });
         }
 
         [Fact]
