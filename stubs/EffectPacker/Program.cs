@@ -1,6 +1,6 @@
 // Stand-in for MonoGame's effect compiler, which needs Windows' shader compiler and cannot run
 // here. It packs one effect written in GLSL (a "#vertex" and a "#pixel" section, see
-// 005_ModelTest/Content/*.glfx) into an MGFX effect (version 10, OpenGL) inside an .xnb asset
+// ModelTest/Content/*.glfx) into an MGFX effect (version 10, OpenGL) inside an .xnb asset
 // that ContentManager.Load<Effect> reads. Every non-sampler uniform becomes an effect parameter
 // in one constant buffer "Globals" (a mat4 takes four vec4 registers, anything else one); every
 // sampler2D becomes a texture parameter; attributes are named by usage and index (position0,

@@ -7,7 +7,7 @@ using Xunit;
 namespace ModelTest.Tests
 {
     /// <summary>
-    /// 004_DemoScreensinc: timings, lerps, the bouncing shapes and the demo meshes.
+    /// DemoScreensinc: timings, lerps, the bouncing shapes and the demo meshes.
     /// </summary>
     public class DemoScreensincTests
     {

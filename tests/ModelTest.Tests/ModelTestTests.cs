@@ -10,7 +10,7 @@ using Xunit;
 namespace ModelTest.Tests
 {
     /// <summary>
-    /// 005_ModelTest: options, menu, doors, the camera's door animation and the start position.
+    /// ModelTest: options, menu, doors, the camera's door animation and the start position.
     /// </summary>
     public class ModelTestTests
     {

@@ -9,7 +9,7 @@ using Xunit;
 namespace ModelTest.Tests
 {
     /// <summary>
-    /// 002_Qualetix: loader steps, aspect, display modes, FPS meter, spectrum data and volume.
+    /// Qualetix: loader steps, aspect, display modes, FPS meter, spectrum data and volume.
     /// </summary>
     public class QualetixTests
     {

@@ -10,7 +10,7 @@ using Xunit;
 namespace ModelTest.Tests
 {
     /// <summary>
-    /// 001_valriZo: the 3DS parser and the mesh that clsScreen1 builds from it.
+    /// _valriZo: the 3DS parser and the mesh that clsScreen1 builds from it.
     /// </summary>
     public class ValrizoTests
     {
