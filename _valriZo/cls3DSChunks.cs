@@ -756,7 +756,7 @@ ffffDUMMY";
         /// </summary>
         public cls3DSNode4110VertexList(cls3DSNode node)
         {
-            if (node.chunktype != 0x4110)
+            if (node.chunktype != _3DSConstants.OBJECT_VERTICES)
             {
                 return;
             }
@@ -801,7 +801,7 @@ ffffDUMMY";
         public cls3DSNode4120FaceList(cls3DSNode node)
         {
             // nur fr Chunk 4120 vorhanden
-            if (node.chunktype != 0x4120)
+            if (node.chunktype != _3DSConstants.OBJECT_FACES)
             {
                 return;
             }
@@ -898,7 +898,7 @@ ffffDUMMY";
         public cls3DSNode4140VertexMappingCoordinates(cls3DSNode node)
         {
             // nur fr Chunk 4140 vorhanden
-            if (node.chunktype != 0x4140)
+            if (node.chunktype != _3DSConstants.OBJECT_MAPPINGCOORDINATES)
             {
                 return;
             }
@@ -947,8 +947,7 @@ ffffDUMMY";
             // The section body alone is the stream, so its length divided by 4 gives one 32-bit
             // group mask per face; for example 48 bytes give 12 faces, and any trailing 1 to 3
             // bytes are ignored.
-            long Length0 = mempos.BaseStream.Length;
-            facecount = Length0 / 4;
+            facecount = mempos.BaseStream.Length / 4;
 
             for (int n = 0; n < facecount; n++)
             {
@@ -990,7 +989,7 @@ ffffDUMMY";
         public cls3DSNode4160MeshMatrix(cls3DSNode node)
         {
             // nur fr Chunk 4160 vorhanden
-            if (node.chunktype != 0x4160)
+            if (node.chunktype != _3DSConstants.OBJECT_MESH_MATRIX)
             {
                 return;
             }

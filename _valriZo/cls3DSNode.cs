@@ -73,7 +73,7 @@ namespace _valriZo
                 return;
             }
 
-            br.BaseStream.Position = (long)startpos;
+            br.BaseStream.Position = startpos;
             // The length is cast to int, so one chunk's data must stay under 2 GB.
             this.bdata = br.ReadBytes((int)(endpos - startpos));
             this.hasbdata = true;

@@ -21,14 +21,14 @@ namespace _valriZo
         public cls3DSObjectNodeToFlatObject(cls3DSNode node4000)
         {
             Vector3 originforgetall = new Vector3(0, 0, 0);
-            var OBJECT_VERTICES = node4000.getChildbyChunkTypeRecursive((UInt16)_3DSConstants.OBJECT_VERTICES);
+            var OBJECT_VERTICES = node4000.getChildbyChunkTypeRecursive(_3DSConstants.OBJECT_VERTICES);
             // Without vertices or faces there is no mesh to build, so the constructor returns
             // early and vertices4 and indices4 stay empty.
             if (OBJECT_VERTICES == null)
             {
                 return;
             }
-            var OBJECT_FACES = node4000.getChildbyChunkTypeRecursive((UInt16)_3DSConstants.OBJECT_FACES);
+            var OBJECT_FACES = node4000.getChildbyChunkTypeRecursive(_3DSConstants.OBJECT_FACES);
             // Same early return as above.
             if (OBJECT_FACES == null)
             {
@@ -36,7 +36,7 @@ namespace _valriZo
             }
             cls3DSNode4110VertexList vertexlist = new cls3DSNode4110VertexList(OBJECT_VERTICES);
             cls3DSNode4120FaceList FaceList = new cls3DSNode4120FaceList(OBJECT_FACES);
-            var vertextexturecoordinateslist = node4000.getChildbyChunkTypeRecursive((UInt16)_3DSConstants.OBJECT_MAPPINGCOORDINATES);
+            var vertextexturecoordinateslist = node4000.getChildbyChunkTypeRecursive(_3DSConstants.OBJECT_MAPPINGCOORDINATES);
             cls3DSNode4140VertexMappingCoordinates VertexCoordinateslist = null;
             // Mapping coordinates are optional. When they are absent, every corner gets texture
             // coordinate (0,0).
@@ -44,7 +44,7 @@ namespace _valriZo
             {
                 VertexCoordinateslist = new cls3DSNode4140VertexMappingCoordinates(vertextexturecoordinateslist);
             }
-            var OBJECT_MESH_MATRIX = node4000.getChildbyChunkTypeRecursive((UInt16)_3DSConstants.OBJECT_MESH_MATRIX);
+            var OBJECT_MESH_MATRIX = node4000.getChildbyChunkTypeRecursive(_3DSConstants.OBJECT_MESH_MATRIX);
             if (OBJECT_MESH_MATRIX != null)
             {
                 cls3DSNode4160MeshMatrix meshmatrix = new cls3DSNode4160MeshMatrix(OBJECT_MESH_MATRIX);
@@ -58,10 +58,8 @@ namespace _valriZo
 
             foreach (var facesindices in FaceList.faces)
             {
-                var vA = vertexlist.vertices[(int)facesindices.indexA];
-                Vector3 A = vA.Vector3();
-                var vB = vertexlist.vertices[(int)facesindices.indexB];
-                Vector3 B = vB.Vector3();
+                Vector3 A = vertexlist.vertices[(int)facesindices.indexA].Vector3();
+                Vector3 B = vertexlist.vertices[(int)facesindices.indexB].Vector3();
                 Vector3 C = vertexlist.vertices[(int)facesindices.indexC].Vector3();
 
                 A = A - originforgetall;
@@ -78,10 +76,8 @@ namespace _valriZo
                 {
                     // Texture coordinates share the face's vertex indices, so this list is
                     // expected to be parallel to the vertex list.
-                    var tca = VertexCoordinateslist.vertextexturecoordinates[(int)facesindices.indexA];
-                    uvtextureA = tca.Vector2();
-                    var tcb = VertexCoordinateslist.vertextexturecoordinates[(int)facesindices.indexB];
-                    uvtextureB = tcb.Vector2();
+                    uvtextureA = VertexCoordinateslist.vertextexturecoordinates[(int)facesindices.indexA].Vector2();
+                    uvtextureB = VertexCoordinateslist.vertextexturecoordinates[(int)facesindices.indexB].Vector2();
                     uvtextureC = VertexCoordinateslist.vertextexturecoordinates[(int)facesindices.indexC].Vector2();
                 }
 
@@ -150,9 +146,8 @@ namespace _valriZo
             if (vertices4.Count() <= 0) return;
             var initvertex = vertices4[0];
             float minX = initvertex.Position.X, maxX = initvertex.Position.X, minY = initvertex.Position.Y, maxY = initvertex.Position.Y, minZ = initvertex.Position.Z, maxZ = initvertex.Position.Z;
-            foreach (var iteratevertex in vertices4)
+            foreach (var v in vertices4)
             {
-                var v = iteratevertex;
                 minX = Math.Min(minX, v.Position.X);
                 maxX = Math.Max(maxX, v.Position.X);
                 minY = Math.Min(minY, v.Position.Y);

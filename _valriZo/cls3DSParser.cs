@@ -33,14 +33,14 @@ namespace _valriZo
 
             // The whole file is parsed from position 0, so the main chunk becomes the single child
             // of mainnode rather than mainnode itself.
-            this.InverstigateChunk(this.mainnode, br, 0, 0, br.BaseStream.Length);
+            this.InvestigateChunk(this.mainnode, br, 0, 0, br.BaseStream.Length);
         }
 
         /// <summary>
         /// Parses one chunk header at startpos and adds a node to parent; endpos is already clipped
         /// by the caller to this chunk's end, so the length field read here is only logged.
         /// </summary>
-        void InverstigateChunk(cls3DSNode parent, BinaryReader br, long identation, long startpos, long endpos)
+        void InvestigateChunk(cls3DSNode parent, BinaryReader br, long indentation, long startpos, long endpos)
         {
             // A chunk header is 2 bytes of type plus 4 bytes of length, so fewer than 6 bytes
             // cannot hold one.
@@ -49,7 +49,7 @@ namespace _valriZo
                 return;
             }
 
-            br.BaseStream.Position = (long)startpos;
+            br.BaseStream.Position = startpos;
 
             UInt16 chunkType = br.ReadUInt16();
             UInt32 chunkLength = br.ReadUInt32();
@@ -71,8 +71,8 @@ namespace _valriZo
                 chartypefolder = '#';
             }
 
-            string identationWidth = cls3DSParser.RepeatString(" ", identation);
-            this.sbDebug.AppendLine(identationWidth + chartypefolder + " " + chunkType.ToHex() + " (name:" + cls3DSChunkToString.ConvertToName(chunkType) + ") (innerlen:" + (chunkLength - 6) + ") (startpos:" + startpos + ")");
+            string indentationWidth = cls3DSParser.RepeatString(" ", indentation);
+            this.sbDebug.AppendLine(indentationWidth + chartypefolder + " " + chunkType.ToHex() + " (name:" + cls3DSChunkToString.ConvertToName(chunkType) + ") (innerlen:" + (chunkLength - 6) + ") (startpos:" + startpos + ")");
 
 
             cls3DSNode thisNode = new cls3DSNode();
@@ -90,7 +90,7 @@ namespace _valriZo
 
             if (this.chunkfolderatom.ChunkTypeIsFolder(chunkType))
             {
-                this.InverstigateChunkSubNodes(thisNode, br, identation, posAfterChunkHeader, endpos);
+                this.InvestigateChunkSubNodes(thisNode, br, indentation, posAfterChunkHeader, endpos);
                 return;
             }
 
@@ -121,14 +121,14 @@ namespace _valriZo
                 }
 
                 thisNode.sdata = st;
-                this.sbDebug.AppendLine(identationWidth + "  (value:" + st + ")");
+                this.sbDebug.AppendLine(indentationWidth + "  (value:" + st + ")");
 
-                this.InverstigateChunkSubNodes(thisNode, br, identation, posAfterChunkHeader, endpos);
+                this.InvestigateChunkSubNodes(thisNode, br, indentation, posAfterChunkHeader, endpos);
                 return;
             }
 
             //Face list
-            if (chunkType == 0x4120)
+            if (chunkType == _3DSConstants.OBJECT_FACES)
             {
                 // Fixed-size data comes first, followed by sub-chunks; the count header needs at
                 // least 2 bytes.
@@ -137,17 +137,17 @@ namespace _valriZo
                     return;
                 }
 
-                br.BaseStream.Position = (long)posAfterChunkHeader;
-                long vertexcount = (long)br.ReadUInt16();
+                br.BaseStream.Position = posAfterChunkHeader;
+                long facecount = br.ReadUInt16();
                 // 2 bytes for the count plus 8 bytes per entry; for example, count 3 gives 2 + 24
                 // = 26 bytes.
-                long readlength = 2 + ((long)(vertexcount * 4 * 2));
+                long readlength = 2 + facecount * 4 * 2;
                 // Clipped to endpos so a count too large for the chunk only captures what is
                 // present; the sub-chunk scan then starts past endpos and finds nothing.
                 long readendpos = Math.Min(posAfterChunkHeader + readlength, endpos);
 
                 thisNode.setByteData(br, posAfterChunkHeader, readendpos);
-                this.InverstigateChunkSubNodes(thisNode, br, identation, posAfterChunkHeader + readlength, endpos);
+                this.InvestigateChunkSubNodes(thisNode, br, indentation, posAfterChunkHeader + readlength, endpos);
                 return;
             }
 
@@ -162,26 +162,26 @@ namespace _valriZo
                 long readendpos = Math.Min(posAfterChunkHeader + readlength, endpos);
 
                 thisNode.setByteData(br, posAfterChunkHeader, readendpos);
-                this.InverstigateChunkSubNodes(thisNode, br, identation, posAfterChunkHeader + (4 * 3), endpos);
+                this.InvestigateChunkSubNodes(thisNode, br, indentation, posAfterChunkHeader + (4 * 3), endpos);
                 return;
             }
 
             //Texture mapping coordinates
-            if (chunkType == 0x4140)
+            if (chunkType == _3DSConstants.OBJECT_MAPPINGCOORDINATES)
             {
                 if ((endpos - posAfterChunkHeader) < 2)
                 {
                     return;
                 }
 
-                br.BaseStream.Position = (long)posAfterChunkHeader;
-                long facecount = (long)br.ReadUInt16();
+                br.BaseStream.Position = posAfterChunkHeader;
+                long vertexcount = br.ReadUInt16();
                 // Same layout as the face list: for example, count 10 gives 2 + 80 = 82 bytes.
-                long readlength = 2 + (long)(facecount * 2 * 4);
+                long readlength = 2 + vertexcount * 2 * 4;
                 long readendpos = Math.Min(posAfterChunkHeader + readlength, endpos);
 
                 thisNode.setByteData(br, posAfterChunkHeader, readendpos);
-                this.InverstigateChunkSubNodes(thisNode, br, identation, posAfterChunkHeader + readlength, endpos);
+                this.InvestigateChunkSubNodes(thisNode, br, indentation, posAfterChunkHeader + readlength, endpos);
                 return;
             }
 
@@ -202,7 +202,7 @@ namespace _valriZo
         /// Walks sibling chunks laid end to end between startpos and endpos, adding each as a child
         /// of currentnode.
         /// </summary>
-        void InverstigateChunkSubNodes(cls3DSNode currentnode, BinaryReader br, long identation, long startpos, long endpos)
+        void InvestigateChunkSubNodes(cls3DSNode currentnode, BinaryReader br, long indentation, long startpos, long endpos)
         {
             long itemstartpos = startpos;
             do
@@ -212,7 +212,7 @@ namespace _valriZo
                     return;
                 }
 
-                br.BaseStream.Position = (long)itemstartpos;
+                br.BaseStream.Position = itemstartpos;
 
                 UInt16 chunkType = br.ReadUInt16();
                 UInt32 chunkSize = br.ReadUInt32();
@@ -228,7 +228,7 @@ namespace _valriZo
 
 
                 // A child whose stated size runs past the parent is cut off at the parent's end.
-                this.InverstigateChunk(currentnode, br, identation + 1, itemstartpos, Math.Min(endpos, posAfterChunk));
+                this.InvestigateChunk(currentnode, br, indentation + 1, itemstartpos, Math.Min(endpos, posAfterChunk));
                 itemstartpos += chunkSize;
 
             }

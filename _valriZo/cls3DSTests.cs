@@ -24,7 +24,7 @@ namespace _valriZo
 
                     // The recursive search returns only the first match in depth-first order, so
                     // only one vertex list is written per object.
-                    cls3DSNode n4110Vertices = node.getChildbyChunkTypeRecursive(0x4110);
+                    cls3DSNode n4110Vertices = node.getChildbyChunkTypeRecursive(_3DSConstants.OBJECT_VERTICES);
                     if (n4110Vertices != null)
                     {
                         cls3DSNode4110VertexList n4110 = new cls3DSNode4110VertexList(n4110Vertices);
@@ -35,7 +35,7 @@ namespace _valriZo
                         }
                     }
 
-                    cls3DSNode n4120Faces = node.getChildbyChunkTypeRecursive(0x4120);
+                    cls3DSNode n4120Faces = node.getChildbyChunkTypeRecursive(_3DSConstants.OBJECT_FACES);
                     if (n4120Faces != null)
                     {
                         cls3DSNode4120FaceList n4120 = new cls3DSNode4120FaceList(n4120Faces);
@@ -71,7 +71,7 @@ namespace _valriZo
 
                     // The 0x4140 node found here is the one the parser stored as count header plus
                     // data.
-                    cls3DSNode n4140Vertices = node.getChildbyChunkTypeRecursive(0x4140);
+                    cls3DSNode n4140Vertices = node.getChildbyChunkTypeRecursive(_3DSConstants.OBJECT_MAPPINGCOORDINATES);
                     if (n4140Vertices != null)
                     {
                         cls3DSNode4140VertexMappingCoordinates n4140 = new cls3DSNode4140VertexMappingCoordinates(n4140Vertices);
@@ -82,7 +82,7 @@ namespace _valriZo
                         }
                     }
 
-                    cls3DSNode n4160MeshMatrix = node.getChildbyChunkTypeRecursive(0x4160);
+                    cls3DSNode n4160MeshMatrix = node.getChildbyChunkTypeRecursive(_3DSConstants.OBJECT_MESH_MATRIX);
                     if (n4160MeshMatrix != null)
                     {
                         cls3DSNode4160MeshMatrix n4160 = new cls3DSNode4160MeshMatrix(n4160MeshMatrix);

@@ -31,7 +31,7 @@ namespace _valriZo
             for (int i = 0; i < 4; i++)
             {
                 l *= factor;
-                l += (uint)(br.ReadByte());
+                l += br.ReadByte();
             }
             return l;
         }
