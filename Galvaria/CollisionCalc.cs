@@ -71,7 +71,7 @@ namespace Galvaria
             // Rotating by -atan2(dx, dy) turns the move vector onto +Y. For a move of (1, 0) this
             // is -π/2, and Rotate then maps (1, 0) to (0, 1). LastProcess relies on this to read
             // left and right from the sign of X.
-            this.clpCollide.rotation = (float)(-Math.Atan2((double)vectorX, (double)vectorY));
+            this.clpCollide.rotation = (float)(-Math.Atan2(vectorX, vectorY));
             this.lstCollidedLines.Clear();
             // The count is taken before the loop. TestCollidingToWall appends collision lines to
             // lstLines, and those must not be tested as walls.
@@ -85,7 +85,7 @@ namespace Galvaria
                 // This puts the wall's first point at the origin and its direction on +Y. The test
                 // can then use X as the perpendicular distance and Y as the position along the
                 // wall.
-                this.c2wCollide.rotation = (float)(-Math.Atan2((double)wallLine.CalcDX(), (double)wallLine.CalcDY()));
+                this.c2wCollide.rotation = (float)(-Math.Atan2(wallLine.CalcDX(), wallLine.CalcDY()));
                 DrawResult drawResult = this.c2wCollide.TestCollidingToWall(wallLine);
                 if (drawResult == DrawResult.Collision)
                 {
@@ -139,8 +139,7 @@ namespace Galvaria
                     }
                 }
             }
-            LastProcessReturn lastProcessReturn = this.clpCollide.LastProcess();
-            return lastProcessReturn;
+            return this.clpCollide.LastProcess();
         }
     }
 
@@ -172,10 +171,9 @@ namespace Galvaria
             if (inp.Count<Line>() != 0)
             {
                 Line best = inp[0];
-                Line[] candidates = inp;
-                for (int i = 0; i < candidates.Length; i++)
+                for (int i = 0; i < inp.Length; i++)
                 {
-                    Line line = candidates[i];
+                    Line line = inp[i];
                     MyFPoint direction = line.CalcD();
                     direction.Unitize();
                     MyFPoint bestDirection = best.CalcD();
@@ -185,7 +183,7 @@ namespace Galvaria
                         best = line;
                     }
                 }
-                result = new Line?(best);
+                result = best;
             }
             else
             {
@@ -203,10 +201,9 @@ namespace Galvaria
             if (inp.Count<Line>() != 0)
             {
                 Line best = inp[0];
-                Line[] candidates = inp;
-                for (int i = 0; i < candidates.Length; i++)
+                for (int i = 0; i < inp.Length; i++)
                 {
-                    Line line = candidates[i];
+                    Line line = inp[i];
                     MyFPoint direction = line.CalcD();
                     direction.Unitize();
                     MyFPoint bestDirection = best.CalcD();
@@ -216,7 +213,7 @@ namespace Galvaria
                         best = line;
                     }
                 }
-                result = new Line?(best);
+                result = best;
             }
             else
             {
@@ -258,14 +255,13 @@ namespace Galvaria
             {
                 this.message = "LastProcess()\nOne collision.";
                 // With a single hit the untransformed line is returned and setpaused stays false.
-                return new LastProcessReturn(new Line?(originalLines[0]), true, false);
+                return new LastProcessReturn(originalLines[0], true, false);
             }
             bool hasLeft = false;
             bool hasRight = false;
-            Line[] checkLines = localLines;
-            for (int j = 0; j < checkLines.Length; j++)
+            for (int j = 0; j < localLines.Length; j++)
             {
-                Line line = checkLines[j];
+                Line line = localLines[j];
                 // A line with DX exactly 0 counts as right, so each line falls on exactly one
                 // side.
                 if (line.CalcDX() < 0f)
@@ -293,7 +289,7 @@ namespace Galvaria
                 // coordinates. The order is the reverse of the forward transform.
                 leftLine.Rotate(-this.rotation);
                 leftLine.Add(this.lines.playerX, this.lines.playerY);
-                return new LastProcessReturn(new Line?(leftLine), true, true);
+                return new LastProcessReturn(leftLine, true, true);
             }
             if (!hasRight)
             {
@@ -304,7 +300,7 @@ namespace Galvaria
             this.message = string.Concat(new string[] { "LastProcess()\nMulti right\n?", rightLine.ToString2(), "\n", this.Lijnen2String(localLines) });
             rightLine.Rotate(-this.rotation);
             rightLine.Add(this.lines.playerX, this.lines.playerY);
-            return new LastProcessReturn(new Line?(rightLine), true, true);
+            return new LastProcessReturn(rightLine, true, true);
         }
     }
 
@@ -330,7 +326,6 @@ namespace Galvaria
         /// </summary>
         public DrawResult TestCollidingToWall(Line lijn)
         {
-            DrawResult drawResult;
             if (this.lines != null)
             {
                 Line moveLine = this.lines.lstLines[0];
@@ -348,7 +343,7 @@ namespace Galvaria
                     transformed.Rotate(this.rotation);
                     if (!first.HasValue)
                     {
-                        first = new Line?(transformed);
+                        first = transformed;
                     }
                     if (passedFirst)
                     {
@@ -375,8 +370,7 @@ namespace Galvaria
                                 }
                                 if (!movingToward)
                                 {
-                                    drawResult = DrawResult.None;
-                                    return drawResult;
+                                    return DrawResult.None;
                                 }
                                 // Setting X2 equal to X1 drops the part of the move that goes
                                 // across the wall. What remains is the slide along it.
@@ -388,8 +382,7 @@ namespace Galvaria
                                 // The slide line is appended in world coordinates as a collision
                                 // line. LinesRemoveCollisiondata removes it on the next Calc.
                                 this.lines.lstLines.Add(firstLine);
-                                drawResult = DrawResult.Collision;
-                                return drawResult;
+                                return DrawResult.Collision;
                             }
                         }
                     }
@@ -495,10 +488,10 @@ namespace Galvaria
         /// </summary>
         public void Rotate(float rotation)
         {
-            float newX1 = (float)(Math.Cos((double)rotation) * (double)this.X1 + Math.Sin((double)rotation) * (double)this.Y1);
-            float newY1 = (float)(-Math.Sin((double)rotation) * (double)this.X1 + Math.Cos((double)rotation) * (double)this.Y1);
-            float newX2 = (float)(Math.Cos((double)rotation) * (double)this.X2 + Math.Sin((double)rotation) * (double)this.Y2);
-            float newY2 = (float)(-Math.Sin((double)rotation) * (double)this.X2 + Math.Cos((double)rotation) * (double)this.Y2);
+            float newX1 = (float)(Math.Cos(rotation) * this.X1 + Math.Sin(rotation) * this.Y1);
+            float newY1 = (float)(-Math.Sin(rotation) * this.X1 + Math.Cos(rotation) * this.Y1);
+            float newX2 = (float)(Math.Cos(rotation) * this.X2 + Math.Sin(rotation) * this.Y2);
+            float newY2 = (float)(-Math.Sin(rotation) * this.X2 + Math.Cos(rotation) * this.Y2);
             this.X1 = newX1;
             this.Y1 = newY1;
             this.X2 = newX2;
@@ -629,7 +622,6 @@ namespace Galvaria
         /// </summary>
         private MyFPoint MoveLine(MyFPoint _playerpos, MyFPoint _playermovement)
         {
-            MyFPoint result;
             Line line = new Line(_playerpos, _playerpos + _playermovement, "black", LineMode.movedestination, null);
             MyFPoint movement = line.CalcD();
             Line toCenter = line;
@@ -638,12 +630,11 @@ namespace Galvaria
             MyFPoint centerDelta = toCenter.CalcD();
             if (movement.GetCosAngle(centerDelta) < 0f)
             {
-                result = line.GetPoint2();
-                return result;
+                return line.GetPoint2();
             }
             // This angle puts the corner-to-player vector on +Y, so Y is the radial part of the
             // step and X is the tangential part.
-            float angle = (float)(-Math.Atan2((double)(line.X1 - this.cX), (double)(line.Y1 - this.cY)));
+            float angle = (float)(-Math.Atan2(line.X1 - this.cX, line.Y1 - this.cY));
             line.Add(-this.cX, -this.cY);
             line.Rotate(angle);
             // Setting Y2 to Y1 removes the radial part of the step. Example: corner (0,0), player
@@ -651,8 +642,7 @@ namespace Galvaria
             line.Y2 = line.Y1;
             line.Rotate(-angle);
             line.Add(this.cX, this.cY);
-            result = line.GetPoint2();
-            return result;
+            return line.GetPoint2();
         }
 
         public Line[] CalcColliding()
@@ -691,7 +681,6 @@ namespace Galvaria
 
         public DrawResult TestCollidingToWallEnds(MyFPoint point)
         {
-            DrawResult drawResult;
             if (this.lines != null)
             {
                 MyFPoint playerPos = new MyFPoint(this.lines.playerX, this.lines.playerY);
@@ -699,8 +688,7 @@ namespace Galvaria
                 // exactly at playerradius counts as a hit.
                 if (playerPos.Distance(point) <= this.lines.playerradius)
                 {
-                    drawResult = DrawResult.Collision;
-                    return drawResult;
+                    return DrawResult.Collision;
                 }
             }
             return DrawResult.None;

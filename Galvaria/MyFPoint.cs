@@ -19,7 +19,7 @@ namespace Galvaria
 
         public float Length()
         {
-            return (float)Math.Sqrt((double)(this.X * this.X + this.Y * this.Y));
+            return (float)Math.Sqrt(this.X * this.X + this.Y * this.Y);
         }
 
         /// <summary>
