@@ -471,7 +471,7 @@ namespace ModelTest
 		/// </summary>
 		public void LoadContent( Microsoft.Xna.Framework.Content.ContentManager Content, GraphicsDevice device )
 		{
-			this.loader.X( delegate()
+			this.loader.Add( delegate()
 			{
 				this.sngMain = Content.Load<Song>( "Storm, thunder, wind and rain" );
 				this.sngDoor0 = Content.Load<Song>( "InfinBand" );
@@ -482,7 +482,7 @@ namespace ModelTest
 				volumechooser.LoadPrecalcFFT( sngDoor1, "Content/01_curve.1.1t15" );
 			}, "Loading songs" );
 
-			this.loader.X( delegate()
+			this.loader.Add( delegate()
 			{
 				t2dMain = Content.Load<Texture2D>( "blauwe-knikker-256x256-(2)" );
 				t2dBackground = Content.Load<Texture2D>( "floor1" );
@@ -511,7 +511,7 @@ namespace ModelTest
 				effectParticle = Content.Load<Effect>( "effParticle" );
 			}, "Loading textures and effects" );
 
-			this.loader.X( delegate()
+			this.loader.Add( delegate()
 			{
 				// Adds the outer and inner collision lines and creates one demo per door, in door
 				// order.
@@ -614,7 +614,7 @@ namespace ModelTest
 
 			}, "Generate level + loading door-screens" );
 
-			this.loader.X( delegate()
+			this.loader.Add( delegate()
 			{
 				List<TORUSPART> lstparts = new List<TORUSPART>();
 				for ( int i = 0; i < 10; i++ )
@@ -633,7 +633,7 @@ namespace ModelTest
 				this.objectRespawn.texture = t2dRespawn;
 			}, "Initialising Respawn" );
 
-			this.loader.X( delegate()
+			this.loader.Add( delegate()
 			{
 				this.objectParticle = new clsParticle( device );
 				this.objectParticle.eff = effectParticle;

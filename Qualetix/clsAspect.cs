@@ -74,7 +74,7 @@ namespace Qualetix
             // Size of aspect-fixed content
             this.recAspectedBackground = new Rectangle(addx, addy, w, h);
             // Scale of whole X Y // all screens
-            this.scaleValue = r.H / (float)(max.H);
+            this.scaleValue = r.H / max.H;
 
 
             return r;

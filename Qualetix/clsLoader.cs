@@ -16,7 +16,7 @@ namespace Qualetix
         private List<string> lstAbout = new List<string>();
 
 
-        public void X(delVV d, string about = "")
+        public void Add(delVV d, string about = "")
         {
             lstExe.Add(d);
             lstAbout.Add(about);
@@ -25,8 +25,7 @@ namespace Qualetix
         {
             if (iExePointer < lstExe.Count)
             {
-                string res = lstAbout[iExePointer];
-                return res;
+                return lstAbout[iExePointer];
             }
             else
             {
@@ -65,8 +64,8 @@ namespace Qualetix
         {
             if (this.ExecutedAll()) return 100.0f;
 
-            float xa = (float)iExePointer;
-            float ya = (float)(lstExe.Count());
+            float xa = iExePointer;
+            float ya = lstExe.Count();
             // Divides by count - 1, so the step before the last reports 100; with one step it
             // divides by 1, so the result is 0 until it has run.
             return (xa * 100.0f / Math.Max(ya - 1.0f, 1.0f));

@@ -52,8 +52,7 @@ namespace Qualetix
             {
                 if (!l.ExecutedAll())
                 {
-                    string res = l.GetNameNextSingleExecute();
-                    return res;
+                    return l.GetNameNextSingleExecute();
                 }
             }
             return "";
@@ -67,8 +66,7 @@ namespace Qualetix
             {
                 if (!l.ExecutedAll())
                 {
-                    string res = l.SingleExecute();
-                    return res;
+                    return l.SingleExecute();
                 }
             }
             return "";

@@ -11,8 +11,8 @@ namespace Qualetix
         public clsTangentCalc(Vector3 p1, Vector2 tex1, Vector3 p2, Vector2 tex2, Vector3 p3, Vector2 tex3)
         {
             // Lowest and highest position of vertex
-            float minpos = (float)Math.Min(tex1.Y, Math.Min(tex2.Y, tex3.Y));
-            float maxpos = (float)Math.Max(tex1.Y, Math.Max(tex2.Y, tex3.Y));
+            float minpos = Math.Min(tex1.Y, Math.Min(tex2.Y, tex3.Y));
+            float maxpos = Math.Max(tex1.Y, Math.Max(tex2.Y, tex3.Y));
 
             byte lowest = 0;
             byte highest = 0;
@@ -35,16 +35,16 @@ namespace Qualetix
 
             // Make a line between the lowest an the highest position, and watch wether the middle position is left or right
             // 1 2 ; 1 3 ; 2 1 ; 2 3 ; 3 1; 3 2
-            if ((lowest == 1)&&(highest == 2)) part2(p1, tex1, p2, tex2, p3, tex3);
-            if ((lowest == 1) && (highest == 3)) part2(p1, tex1, p3, tex3, p2, tex2);
-            if ((lowest == 2) && (highest == 1)) part2(p2, tex2, p1, tex1, p3, tex3);
-            if ((lowest == 2) && (highest == 3)) part2(p2, tex2, p3, tex3, p1, tex1);
-            if ((lowest == 3) && (highest == 1)) part2(p3, tex3, p1, tex1, p2, tex2);
-            if ((lowest == 3) && (highest == 2)) part2(p3, tex3, p2, tex2, p1, tex1);
+            if ((lowest == 1)&&(highest == 2)) CalcTangent(p1, tex1, p2, tex2, p3, tex3);
+            if ((lowest == 1) && (highest == 3)) CalcTangent(p1, tex1, p3, tex3, p2, tex2);
+            if ((lowest == 2) && (highest == 1)) CalcTangent(p2, tex2, p1, tex1, p3, tex3);
+            if ((lowest == 2) && (highest == 3)) CalcTangent(p2, tex2, p3, tex3, p1, tex1);
+            if ((lowest == 3) && (highest == 1)) CalcTangent(p3, tex3, p1, tex1, p2, tex2);
+            if ((lowest == 3) && (highest == 2)) CalcTangent(p3, tex3, p2, tex2, p1, tex1);
 
         }
 
-        private void part2(Vector3 pUp, Vector2 texUp, Vector3 pLower, Vector2 texLower, Vector3 pMiddle, Vector2 texMiddle)
+        private void CalcTangent(Vector3 pUp, Vector2 texUp, Vector3 pLower, Vector2 texLower, Vector3 pMiddle, Vector2 texMiddle)
         {
 
             // Percentage how far the middle is

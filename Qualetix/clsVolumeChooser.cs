@@ -97,27 +97,27 @@ namespace Qualetix
                 return 0f;
             }
             // Logaritmic volumes: devide by two (2 = 0.5) each step volume and make it 0.0->5.0
-            float onescale500 = (1f - this.volume) * 5f;
+            float halvings = (1f - this.volume) * 5f;
             // Get the value;
-            float forisvalue = (float)Math.Pow(0.5d, (double)onescale500);
+            float loudness = (float)Math.Pow(0.5d, halvings);
 
             // Calculation the volume fadeout factor:
             // Normal volume
-            float inebulavalue = 1f;
+            float fadefactor = 1f;
             // If we fade out a song
             if (this.fadeout_active)
             {
                 // Calculate proportions
-                inebulavalue = 1f - ((float)(this.fadeout_tick) / (float)(this.fadeout_useticks));
+                fadefactor = 1f - ((float)this.fadeout_tick / this.fadeout_useticks);
                 // Clamp it: if (val < 0) then (val = 0)
-                if (inebulavalue < 0f)
+                if (fadefactor < 0f)
                 {
-                    inebulavalue = 0f;
+                    fadefactor = 0f;
                 }
             }
 
             // Output of both values multiplied.
-            return (forisvalue * inebulavalue);
+            return (loudness * fadefactor);
 
 
 
@@ -274,7 +274,7 @@ namespace Qualetix
             {
                 // Dividing by 9.1 rather than 9 keeps strip 9 at about 0.989, so at volume 1 all
                 // ten strips are filled and at 0 none are.
-                float iscale = ((float)i / 9.1f);
+                float iscale = (i / 9.1f);
                 if (iscale < volume)
                 {
                     spriteBatch.Draw(t2dStripFilled, new Vector2(x + i * 25, y), Color.White);

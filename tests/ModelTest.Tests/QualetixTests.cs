@@ -18,10 +18,10 @@ namespace ModelTest.Tests
         {
             var order = new List<string>();
             var first = new clsLoader();
-            first.X(() => order.Add("a"), "Step A");
-            first.X(() => order.Add("b"), "Step B");
+            first.Add(() => order.Add("a"), "Step A");
+            first.Add(() => order.Add("b"), "Step B");
             var second = new clsLoader();
-            second.X(() => order.Add("c"), "Step C");
+            second.Add(() => order.Add("c"), "Step C");
             var collection = new clsLoaderCollection();
             collection.AddLoader(first);
             collection.AddLoader(null);
@@ -57,9 +57,9 @@ namespace ModelTest.Tests
         {
             var loader = new clsLoader();
             Assert.True(loader.ExecutedAll());
-            loader.X(() => { }, "one");
-            loader.X(() => { }, "two");
-            loader.X(() => { }, "three");
+            loader.Add(() => { }, "one");
+            loader.Add(() => { }, "two");
+            loader.Add(() => { }, "three");
             Assert.Equal(0f, loader.GetProgress());
             loader.SingleExecute();
             Assert.Equal(50f, loader.GetProgress());
