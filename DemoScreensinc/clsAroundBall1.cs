@@ -13,7 +13,6 @@ namespace DemoScreensinc
 
         public clsAroundBall1()
         {
-            float pi = (float)Math.PI;
             int maxiterations = 10;
             int mttiterations = 20;
             // Starting at 1 and stopping before 10 leaves out both poles: 9 rings of 20, so 180
@@ -24,8 +23,8 @@ namespace DemoScreensinc
                 {
                     Vector3 basis = new Vector3(0, 1, 0);
 
-                    Vector3 basisturnedleft = basis.Vector3RotateX((i) * pi / maxiterations);
-                    Vector3 basisturneddownaround = basisturnedleft.Vector3RotateY((j) * pi * 2 / mttiterations);
+                    Vector3 basisturnedleft = basis.Vector3RotateX((i) * MathHelper.Pi / maxiterations);
+                    Vector3 basisturneddownaround = basisturnedleft.Vector3RotateY((j) * MathHelper.Pi * 2 / mttiterations);
 
                     lstParticles.Add(new v3PositionNormal(basisturneddownaround, -basisturneddownaround));
                 }

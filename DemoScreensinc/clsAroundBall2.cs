@@ -13,7 +13,6 @@ namespace DemoScreensinc
 
         public clsAroundBall2()
         {
-            float pi = (float)Math.PI;
             List<Vector3> lstParticlesLine = new List<Vector3>();
             int maxiterations = 400;
             int mttiterations = 4;
@@ -21,10 +20,10 @@ namespace DemoScreensinc
             {
                 Vector3 basis = new Vector3(0, 1, 0);
 
-                Vector3 basisturnedleft = basis.Vector3RotateX((j) * pi / maxiterations);
+                Vector3 basisturnedleft = basis.Vector3RotateX((j) * MathHelper.Pi / maxiterations);
                 // Turns 4 full times around Y while going once from top to bottom, over 401
                 // samples.
-                Vector3 basisturneddownaround = basisturnedleft.Vector3RotateY((j) * pi * 2 * mttiterations / maxiterations);
+                Vector3 basisturneddownaround = basisturnedleft.Vector3RotateY((j) * MathHelper.Pi * 2 * mttiterations / maxiterations);
                 lstParticlesLine.Add(basisturneddownaround);
             }
             Vector3 oldposition = Vector3.Zero;

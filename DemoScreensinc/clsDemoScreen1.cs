@@ -31,7 +31,7 @@ namespace DemoScreensinc
         /// </summary>
         private float getTimepoint()
         {
-            return ((float)teller) / 60.0f;
+            return teller / 60.0f;
         }
         public clsDemoScreen1()
         {
@@ -194,9 +194,9 @@ namespace DemoScreensinc
             }
             // The light circles over the floor with periods of roughly 209 and 157 ticks, in a
             // range of plus or minus 30 units on x and z.
-            float localpos_x = ((float)Math.Sin(((float)teller) * 0.03f)) * 30.0f;
-            float localpos_y = ((float)0);
-            float localpos_z = ((float)Math.Sin(((float)teller) * 0.04f)) * 30.0f;
+            float localpos_x = ((float)Math.Sin(teller * 0.03f)) * 30.0f;
+            float localpos_y = 0;
+            float localpos_z = ((float)Math.Sin(teller * 0.04f)) * 30.0f;
 
 
 
@@ -204,9 +204,7 @@ namespace DemoScreensinc
             // The light is also handed to the shader in view space; only the translation of the
             // combined matrix is kept.
             Matrix matrixworldviewlighpos = Matrix.CreateTranslation(xLightPos) * dsbScreenBase.mtxDoorWorld * view;
-            Vector3 xLightPos2;
-            xLightPos2 = new Vector3(0, 0, 0);
-            xLightPos2 = matrixworldviewlighpos.Translation;
+            Vector3 xLightPos2 = matrixworldviewlighpos.Translation;
             effTLBA.Parameters["xLightPos"].SetValue(xLightPos);
             effTLBA.Parameters["xLightPosMulView"].SetValue(xLightPos2);
             effTLBA.Parameters["lightmode"].SetValue(1);

@@ -24,7 +24,7 @@ namespace DemoScreensinc
         {
             // Frame count to seconds assuming one Update per frame at 60 updates per second; for
             // example 120 frames gives 2.0.
-            return ((float)framespassed / 60f);
+            return (framespassed / 60f);
         }
 
         void AddNewShattered(float starttime, string imagefilename, ContentManager Content, GraphicsDevice device, bool infinite = false)
@@ -41,15 +41,13 @@ namespace DemoScreensinc
                 // The last image uses the same schedule shifted by 1000 seconds after its second
                 // point, so it stays until far beyond the show and never fades or bursts in
                 // practice.
-                ShatteredTiming tst = new ShatteredTiming(tmpshattered, new Vector2(200, 120), starttime, starttime + 2, starttime + 1000 + 4, starttime + 1000 + 6, starttime + 1000 + 10);
-                lstShatteredTimings.Add(tst);
+                lstShatteredTimings.Add(new ShatteredTiming(tmpshattered, new Vector2(200, 120), starttime, starttime + 2, starttime + 1000 + 4, starttime + 1000 + 6, starttime + 1000 + 10));
             }
             else
             {
                 // Schedule relative to starttime: appears at 0, fully in at +2, then the later
                 // stages at +4, +6 and +10, so each image is done 10 seconds after it starts.
-                ShatteredTiming tst = new ShatteredTiming(tmpshattered, new Vector2(200, 120), starttime, starttime + 2, starttime + 4, starttime + 6, starttime + 10);
-                lstShatteredTimings.Add(tst);
+                lstShatteredTimings.Add(new ShatteredTiming(tmpshattered, new Vector2(200, 120), starttime, starttime + 2, starttime + 4, starttime + 6, starttime + 10));
             }
         }
 
@@ -78,9 +76,9 @@ namespace DemoScreensinc
         {
             if(doorisopen)
             {
-                foreach (ShatteredTiming actshtmpr in lstShatteredTimings)
+                foreach (ShatteredTiming timing in lstShatteredTimings)
                 {
-                    actshtmpr.shatterobj.Update();
+                    timing.shatterobj.Update();
                 }
                 framespassed += 1;
             }
@@ -88,9 +86,9 @@ namespace DemoScreensinc
             {
                 // While the door is closed everything is rewound each tick, so reopening always
                 // replays the show from its first image.
-                foreach (ShatteredTiming tmpshtmpr in lstShatteredTimings)
+                foreach (ShatteredTiming timing in lstShatteredTimings)
                 {
-                    tmpshtmpr.shatterobj.InitPositions();
+                    timing.shatterobj.InitPositions();
                 }
                 this.framespassed = 0;
                 this.mondriaan.Reset();
@@ -128,15 +126,15 @@ namespace DemoScreensinc
                 }
             }
 
-            foreach (ShatteredTiming actshtmpr in lstShatteredTimings)
+            foreach (ShatteredTiming timing in lstShatteredTimings)
             {
-                actshtmpr.shatterobj.Draw(device, spriteBatch, aspect.recAspectedBackground, actshtmpr.getVisibility(getTimePos()));
+                timing.shatterobj.Draw(device, spriteBatch, aspect.recAspectedBackground, timing.getVisibility(getTimePos()));
 
                 // Explosion steps run from Render, so they advance once per drawn frame rather
                 // than per Update.
-                if (actshtmpr.mustexplode(getTimePos()))
+                if (timing.mustexplode(getTimePos()))
                 {
-                    actshtmpr.shatterobj.UpdateExplosion(actshtmpr.explosioncenter);
+                    timing.shatterobj.UpdateExplosion(timing.explosioncenter);
                 }
             }
         }

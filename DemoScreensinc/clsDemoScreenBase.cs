@@ -36,7 +36,7 @@ namespace DemoScreensinc
             v3DirectionDoor.Normalize();
             // A quarter turn about Y makes the forward vector horizontal and perpendicular to the
             // door line.
-            v3DirectionDoorHaaks = v3DirectionDoor.Vector3RotateY(-(float)MathHelper.Pi / 2.0f);
+            v3DirectionDoorHaaks = v3DirectionDoor.Vector3RotateY(-MathHelper.PiOver2);
             v3DirectionDoorHaaks.Normalize();
 
             v3Up = Vector3.Up;

@@ -101,7 +101,7 @@ namespace DemoScreensinc
             for (int i = 0; i < gb.uniqueVertexCount; i++)
             {
                 // which position has the point reached?
-                float angle = (float)Math.Atan2(gb.uniqueVertexList[i].X, gb.uniqueVertexList[i].Y) / 2 / (float)Math.PI;
+                float angle = (float)Math.Atan2(gb.uniqueVertexList[i].X, gb.uniqueVertexList[i].Y) / 2 / MathHelper.Pi;
                 angle += 0.5f;
                 float elevation = gb.uniqueVertexList[i].Z / 2 + 0.5f;
 

@@ -29,20 +29,19 @@ namespace DemoScreensinc
             // A grid of 20 by 20 samples; the outer ring only serves as neighbours for the
             // normals, leaving 18 by 18 vertices.
             int xstart = 80;
-            int boom = 100 - xstart;
-            int rechte = boom - 3;
-            int flenter = boom - 2;
-            int rechte2 = boom - 3;
+            int samples = 100 - xstart;
+            int cells = samples - 3;
+            int vertexrow = samples - 2;
 
-            Vector3[,] v3box = new Vector3[boom, boom];
-            for (int jj = 0; jj < boom; jj++)
+            Vector3[,] v3box = new Vector3[samples, samples];
+            for (int jj = 0; jj < samples; jj++)
             {
-                for (int ii = 0; ii < boom; ii++)
+                for (int ii = 0; ii < samples; ii++)
                 {
                     // The offset of -1 keeps the inner samples 1..18 at parameters 0..17/17, so
                     // the visible sheet covers the full start-to-end span.
-                    float fii = (float)(ii - 1) / (float)rechte;
-                    float fjj = (float)(jj - 1) / (float)rechte;
+                    float fii = (float)(ii - 1) / cells;
+                    float fjj = (float)(jj - 1) / cells;
                     Vector3 pos = start + posdx * fii + posdy * fjj;
 
                     pos = Vector3.Transform(pos, rotation);
@@ -54,12 +53,12 @@ namespace DemoScreensinc
                 }
             }
             //heightmap
-            for (int yy = 0; yy < flenter; yy++)
+            for (int yy = 0; yy < vertexrow; yy++)
             {
-                for (int xx = 0; xx < flenter; xx++)
+                for (int xx = 0; xx < vertexrow; xx++)
                 {
-                    float xx2 = ((float)xx) / rechte;
-                    float yy2 = ((float)yy) / rechte;
+                    float xx2 = ((float)xx) / cells;
+                    float yy2 = ((float)yy) / cells;
                     // Central differences with the neighbours on both sides give the tangent and
                     // bitangent; their cross product is the normal.
                     Vector3 v = v3box[xx + 1, yy + 1];
@@ -73,19 +72,19 @@ namespace DemoScreensinc
                 }
             }
                 //indexmap
-                for (int yy = 0; yy < rechte2; yy++)
+                for (int yy = 0; yy < cells; yy++)
                 {
 
-                    for (int xx = 0; xx < rechte2; xx++)
+                    for (int xx = 0; xx < cells; xx++)
                     {
                         // Two triangles per cell over a 17 by 17 cell range of the 18-wide vertex
-                        // grid; row stride is flenter.
-                        lstIndices.Add(xx + yy * flenter);
-                        lstIndices.Add(xx + yy * flenter + 1);
-                        lstIndices.Add(xx + yy * flenter + flenter);
-                        lstIndices.Add(xx + yy * flenter + 1);
-                        lstIndices.Add(xx + yy * flenter + 1 + flenter);
-                        lstIndices.Add(xx + yy * flenter + flenter);
+                        // grid; row stride is vertexrow.
+                        lstIndices.Add(xx + yy * vertexrow);
+                        lstIndices.Add(xx + yy * vertexrow + 1);
+                        lstIndices.Add(xx + yy * vertexrow + vertexrow);
+                        lstIndices.Add(xx + yy * vertexrow + 1);
+                        lstIndices.Add(xx + yy * vertexrow + 1 + vertexrow);
+                        lstIndices.Add(xx + yy * vertexrow + vertexrow);
                     }
                 }
             

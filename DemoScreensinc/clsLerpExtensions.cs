@@ -77,9 +77,9 @@ namespace DemoScreensinc
         public static void SetStateTransparantNoZbufferwriting(this GraphicsDevice device)
         {
             device.BlendState = BlendState.Additive;
-            DepthStencilState DSSNormal = new DepthStencilState();
-            DSSNormal.DepthBufferWriteEnable = false;
-            device.DepthStencilState = DSSNormal;
+            DepthStencilState DSSNoZWrite = new DepthStencilState();
+            DSSNoZWrite.DepthBufferWriteEnable = false;
+            device.DepthStencilState = DSSNoZWrite;
         }
 
         public static void SetStateDefault(this GraphicsDevice device)
@@ -274,8 +274,7 @@ namespace DemoScreensinc
                 return val2;
             }
             // Example: x1 0, x2 10, val1 0, val2 100, xwanted 2.5 gives 25.
-            float rc = val1 + ((xwanted - x1) * (val2 - val1)) / ((x2 - x1));
-            return rc;
+            return val1 + ((xwanted - x1) * (val2 - val1)) / ((x2 - x1));
         }
     }
 
@@ -338,19 +337,19 @@ namespace DemoScreensinc
         public float rotxspeed;
         public float rotyspeed;
 
-        public BallAndParticles(clsDemoScreenBumpedBall nball, clsDemoScreenParticles nballparticles, float nsecSAtartAnim, float nsecStuiterSpeed = 1.0f, float nzPos = 0.0f, float nhspeed = 4.0f)
+        public BallAndParticles(clsDemoScreenBumpedBall nball, clsDemoScreenParticles nballparticles, float nsecStartAnim, float nsecStuiterSpeed = 1.0f, float nzPos = 0.0f, float nhspeed = 4.0f)
         {
             this.ball = nball;
             this.ballparticles = nballparticles;
-            this.secStartAnim = nsecSAtartAnim;
+            this.secStartAnim = nsecStartAnim;
             this.secStuiterSpeed = nsecStuiterSpeed;
             this.zPos = nzPos;
             this.hspeed = nhspeed;
             // Random starting angles and speeds keep balls from spinning in sync.
             this.rotx = RandomEx.NextFloat() * 100;
             this.roty = RandomEx.NextFloat() * 100;
-            this.rotxspeed = 0.01f + (float)RandomEx.NextFloat() * 0.02f;
-            this.rotyspeed = 0.012f + (float)RandomEx.NextFloat() * 0.02f;
+            this.rotxspeed = 0.01f + RandomEx.NextFloat() * 0.02f;
+            this.rotyspeed = 0.012f + RandomEx.NextFloat() * 0.02f;
         }
 
         public bool IsVisible(float timepoint)

@@ -251,7 +251,7 @@ namespace DemoScreensinc
                         // draw sprite
                         Rectangle r = new Rectangle(x * t2eText.blocksize, y * t2eText.blocksize, t2eText.blocksize, t2eText.blocksize);
 
-                        int ialpha = (int)((float)p.getColorAlphaOnly() * visibility);
+                        int ialpha = (int)(p.getColorAlphaOnly() * visibility);
                         Color color = new Color(ialpha, ialpha, ialpha, ialpha);
                         Vector2 v = p.position;
  
@@ -266,7 +266,7 @@ namespace DemoScreensinc
             blocksize2 /= 2;
             Vector2 add16x16 = new Vector2(blocksize2, blocksize2);
 
-            int ialpha2 = (int)((float)255 * visibility);
+            int ialpha2 = (int)(255 * visibility);
 
             Color color2 = new Color(ialpha2, ialpha2, ialpha2, ialpha2);
 

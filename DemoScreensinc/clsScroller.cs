@@ -138,8 +138,8 @@ namespace DemoScreensinc
                     char chritem = text[atext];
                     byte x = (byte)positions.GetXByChar(chritem);
                     byte y = (byte)positions.GetYByChar(chritem);
-                    byte b = (byte)0;
-                    byte a = (byte)255;
+                    byte b = 0;
+                    byte a = 255;
                     textpixels[i + j * imgw] = new Color(x, y, b, a);
                     atext++;
                     if (atext == text.Length)
