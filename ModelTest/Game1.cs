@@ -51,7 +51,7 @@ namespace ModelTest
         private SpriteFont sfVerdanaLarge;
         
         private clsAspect aspect = new clsAspect();
-        private clsFPSmeter fpdmeter = new clsFPSmeter();
+        private clsFPSmeter fpsmeter = new clsFPSmeter();
 
 
 
@@ -131,10 +131,9 @@ namespace ModelTest
 
             quakecam.position = quakecam.position + new Vector3(0.0f, 3.0f, 0.0f);
 
-            float stdradian = (float)Math.PI;
             float degrees = 140.0f;
             // Converts 140 degrees to radians, about 2.443.
-            float radian = (2.0f * stdradian) * degrees / 360.0f;
+            float radian = (2.0f * MathHelper.Pi) * degrees / 360.0f;
 
             quakecam.AddXrot(radian);
 
@@ -314,7 +313,7 @@ namespace ModelTest
         {
             GraphicsDevice.Clear(Color.CornflowerBlue);
 
-            this.fpdmeter.Process(gameTime);
+            this.fpsmeter.Process(gameTime);
         
             var width = this.GraphicsDevice.PresentationParameters.BackBufferWidth;
             var height = this.GraphicsDevice.PresentationParameters.BackBufferHeight;
@@ -348,9 +347,8 @@ namespace ModelTest
                     var mode = loadercollection.getMode();
                     if (mode == enmLoaderCollectionMode.elcm_ShowProgress)
                     {
-                        var s1 = loadercollection.GetNameNextSingleExecute();
                         this.screen0.fProgressPercent = loadercollection.GetProgress();
-                        this.screen0.progresstitle = s1;
+                        this.screen0.progresstitle = loadercollection.GetNameNextSingleExecute();
                     
                     }
 
@@ -375,8 +373,7 @@ namespace ModelTest
             {
                 var backBufferWidth = this.GraphicsDevice.PresentationParameters.BackBufferWidth;
                 var backBufferHeight = this.GraphicsDevice.PresentationParameters.BackBufferHeight;
-                float aspectRatio = 1;
-                aspectRatio = backBufferWidth / (float)backBufferHeight;
+                float aspectRatio = backBufferWidth / (float)backBufferHeight;
 
                
          
@@ -438,10 +435,10 @@ namespace ModelTest
                 }
             }
 
-            var fpdinfo = "FPS: " + fpdmeter.getValue();
-            var fpdwidth = sfVerdanaSmall.MeasureString(fpdinfo).X;
+            var fpsinfo = "FPS: " + fpsmeter.getValue();
+            var fpswidth = sfVerdanaSmall.MeasureString(fpsinfo).X;
             {
-                spriteBatch.DrawString(sfVerdanaSmall, fpdinfo, new Vector2(width -12 -fpdwidth, 12), new Color(255, 255, 255, 255));
+                spriteBatch.DrawString(sfVerdanaSmall, fpsinfo, new Vector2(width -12 -fpswidth, 12), new Color(255, 255, 255, 255));
             }
 
             this.volumechooser.Draw(gameTime, this.GraphicsDevice, this.spriteBatch,this.aspect,(screenID == 0));

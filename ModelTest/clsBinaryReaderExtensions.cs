@@ -17,10 +17,10 @@ namespace ModelTest
         public static UInt32 ReadUInt32Reverse(this System.IO.BinaryReader br)
         {
             UInt32 result = 0;
-            UInt32 xxx = 256;
+            UInt32 factor = 256;
             for (int i = 0; i < 4; ++i)
             {
-                result *= xxx;
+                result *= factor;
                 result += br.ReadByte();
             }
             return result;
@@ -29,10 +29,10 @@ namespace ModelTest
         public static UInt16 ReadUInt16Reverse(this System.IO.BinaryReader br)
         {
             UInt16 result = 0;
-            UInt16 xxx = 256;
+            UInt16 factor = 256;
             for (int i = 0; i < 2; ++i)
             {
-                result *= xxx;
+                result *= factor;
                 result += br.ReadByte();
             }
             return result;

@@ -63,7 +63,7 @@ namespace ModelTest
         {
             double dx = from.X;
             double dz = from.Z;
-            float ux = (float)(dx * Math.Cos(rot) + dz * Math.Sin(rot)); ;
+            float ux = (float)(dx * Math.Cos(rot) + dz * Math.Sin(rot));
             float uz = (float)(-dx * Math.Sin(rot) + dz * Math.Cos(rot));
             return new Vector3(ux, from.Y, uz);
         }
@@ -72,7 +72,7 @@ namespace ModelTest
         {
             double dx = from.X;
             double dy = from.Y;
-            float ux = (float)(dx * Math.Cos(rot) + dy * Math.Sin(rot)); ;
+            float ux = (float)(dx * Math.Cos(rot) + dy * Math.Sin(rot));
             float uy = (float)(-dx * Math.Sin(rot) + dy * Math.Cos(rot));
             return new Vector3(ux, uy, from.Z);
 
@@ -174,9 +174,9 @@ namespace ModelTest
                     }
 
                     //slope data for x
-                    float vx = (float)(lstColors[((i)) + y * w].R - lstColors[x + y * w].R);
+                    float vx = lstColors[((i)) + y * w].R - lstColors[x + y * w].R;
                     //y
-                    float vy = (float)(lstColors[x + ((j)) * w].R - lstColors[x + y * w].R);
+                    float vy = lstColors[x + ((j)) * w].R - lstColors[x + y * w].R;
 
                     // The slopes are centred on 128 and clamped to 0..255; for example vx=10 with
                     // weight 2 gives 118.
@@ -197,7 +197,7 @@ namespace ModelTest
                     ur = (byte)rvz;
                     ug = (byte)rvy;
                     ub = (byte)rvw;
-                    nlstColors[x + y * w] = new Color((int)ur, (int)ug, (int)ub);
+                    nlstColors[x + y * w] = new Color(ur, ug, ub);
 
                 }
             }

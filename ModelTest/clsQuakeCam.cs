@@ -113,16 +113,16 @@ namespace ModelTest
             if (dy > maxdy) { dy = maxdy; }
 
             //control camera
-            Vector3 lol = new Vector3(0, 0, -1);
+            Vector3 look = new Vector3(0, 0, -1);
 
             
 
             //rotate vector 3 to one axis
-            lol = lol.Vector3RotateX(-dy);
-            lol = lol.Vector3RotateY(-dx);
+            look = look.Vector3RotateX(-dy);
+            look = look.Vector3RotateY(-dx);
          
             //roteer rondom y as,
-            lookat = lol;
+            lookat = look;
 
 
             
@@ -185,7 +185,7 @@ namespace ModelTest
                 }
                 ccwWhole.lcLines = lcLines;
 
-                LastProcessReturn best = ccwWhole.Calc((float)movedir.X, (float)movedir.Z, (float)position.X, (float)position.Z);
+                LastProcessReturn best = ccwWhole.Calc(movedir.X, movedir.Z, position.X, position.Z);
                 if (best.foundcollision)
                 {
 

@@ -209,7 +209,7 @@ namespace ModelTest
 
             // The fill sits 13 px inside each end of the bar image, so 26 px is taken off the
             // width. For example, a 326 px bar at 50% gives a fill 150 px wide.
-            int percentwidth = (int)(((float)t2dLoaderBar.Width - 26f) * fProgressPercent / 100f);
+            int percentwidth = (int)((t2dLoaderBar.Width - 26f) * fProgressPercent / 100f);
             spriteBatch.Draw(t2dPureWhite, new Rectangle(
                 loaderbarleft + 13
                 ,
@@ -219,11 +219,11 @@ namespace ModelTest
                 20
             ), Color.Yellow);
 
-            int loaderbarleft_sub = (int)(((float)width - sfBig.MeasureString(progresstitle).X) / 2.0f);
+            int loaderbarleft_sub = (int)((width - sfBig.MeasureString(progresstitle).X) / 2.0f);
             spriteBatch.DrawString(sfBig, progresstitle, new Vector2(loaderbarleft_sub, loaderbartop + 13), new Color(255, 0, 0));
 
             // Row height, taken from the font's height for one space.
-            float __stepy = sfBig.MeasureString(" ").Y;
+            float stepy = sfBig.MeasureString(" ").Y;
 
            var firstkeyvalues = new List<keyvalue>()
                 {
@@ -234,27 +234,27 @@ namespace ModelTest
                     new keyvalue("", ""),
                 };
 
-            // Centres all rows as one block. If they do not fit, __y goes negative and the top
+            // Centres all rows as one block. If they do not fit, y goes negative and the top
             // rows fall off screen.
             var all = displaymodes.screenmodes.Count + firstkeyvalues.Count;
-            float __y = (height - all * (__stepy)) / 2.0f;
+            float y = (height - all * (stepy)) / 2.0f;
 
             // Rebuilt on every draw so the hit spans follow window resizes and the chosen font.
             rows = new List<disprow>();
 
             foreach (keyvalue kv in firstkeyvalues)
             {
-                float __x = (width - sfBig.MeasureString(kv.value).X) / 2.0f;       
-                spriteBatch.DrawString(sfBig, kv.value, new Vector2(__x + 2, __y + 2), new Color(0, 0, 0, 255));
+                float x = (width - sfBig.MeasureString(kv.value).X) / 2.0f;       
+                spriteBatch.DrawString(sfBig, kv.value, new Vector2(x + 2, y + 2), new Color(0, 0, 0, 255));
                 Color textcolor = new Color(255, 255, 0, 255);
                 // Hover uses the same half-open span as the click test in Update.
-                if (mousestate.Y >= __y && mousestate.Y < __y + __stepy)
+                if (mousestate.Y >= y && mousestate.Y < y + stepy)
                 {
                     textcolor = Color.White;
                 }
-                spriteBatch.DrawString(sfBig, kv.value, new Vector2(__x, __y), textcolor);
-                rows.Add(new disprow(new screenWH( 0, 0), __y, __y + __stepy, kv.key));
-                __y += __stepy;
+                spriteBatch.DrawString(sfBig, kv.value, new Vector2(x, y), textcolor);
+                rows.Add(new disprow(new screenWH( 0, 0), y, y + stepy, kv.key));
+                y += stepy;
             }
 
             foreach (screenWH wh in displaymodes.screenmodes)
@@ -267,24 +267,24 @@ namespace ModelTest
                 {
                     value = "Windowed";
                 }
-                float __x = (width - sfBig.MeasureString(value).X) / 2.0f;
+                float x = (width - sfBig.MeasureString(value).X) / 2.0f;
                 // border
-                spriteBatch.DrawString(sfBig, value, new Vector2(__x + 2, __y + 2), new Color(0, 0, 0, 255));
+                spriteBatch.DrawString(sfBig, value, new Vector2(x + 2, y + 2), new Color(0, 0, 0, 255));
                 Color textcolor = new Color(255, 255, 0, 255);
-                if (mousestate.Y >= __y && mousestate.Y < __y + __stepy)
+                if (mousestate.Y >= y && mousestate.Y < y + stepy)
                 {
                     textcolor = Color.White;
                 }
-                spriteBatch.DrawString(sfBig, value, new Vector2(__x, __y), textcolor);
+                spriteBatch.DrawString(sfBig, value, new Vector2(x, y), textcolor);
 
                 // The ball marks the chosen mode. It is placed 20 px left of the text and tinted
                 // with the row colour.
                 if(chosenWH.Width == wh.Width && chosenWH.Height == wh.Height)
                 {
-                    spriteBatch.Draw(t2dYellowBall, new Vector2(__x-20, __y + 2), textcolor);
+                    spriteBatch.Draw(t2dYellowBall, new Vector2(x-20, y + 2), textcolor);
                 }
-                rows.Add(new disprow(wh, __y, __y + __stepy, "displaymode"));
-                __y += __stepy;
+                rows.Add(new disprow(wh, y, y + stepy, "displaymode"));
+                y += stepy;
             }
 
             if (showStartButton)

@@ -68,7 +68,7 @@ namespace ModelTest
 		private float rotB;
 		private float respawnrotation;
 		private clsScreen1Doors doors = new clsScreen1Doors();
-		private float object10transparancy = 2f;
+		private float respawntransparancy = 2f;
 
 		public Matrix projectionMatrix2;
 		public Matrix viewMatrix;
@@ -82,7 +82,7 @@ namespace ModelTest
 		public clsScreen1( clsQuakeCam nquakecam, clsVolumeChooser nvolumechooser )
 		{
 			quakecam = nquakecam;
-			quakecam.position = GenenrateStartPos();
+			quakecam.position = GenerateStartPos();
 			totalcam = new clsTotalCam( quakecam );
 			volumechooser = nvolumechooser;
 		}
@@ -163,7 +163,7 @@ namespace ModelTest
 			if ( keyboardState.IsKeyDown( Keys.R ) )
 			{
 				respawnrotation = 0;
-				object10transparancy = 2;
+				respawntransparancy = 2;
 			}
 			prevKeyboardState = keyboardState;
 
@@ -176,8 +176,8 @@ namespace ModelTest
 			// The value starts at 2 and drops 0.01 per frame. Draw clamps it to 1, so the swirl
 			// stays fully opaque for about 100 frames and then fades out over about 100 more. R
 			// restarts this.
-			object10transparancy -= 0.01f;
-			if ( object10transparancy < 0 ) object10transparancy = 0;
+			respawntransparancy -= 0.01f;
+			if ( respawntransparancy < 0 ) respawntransparancy = 0;
 			doors.Update();
 
 			int doori = 0;
@@ -207,8 +207,7 @@ namespace ModelTest
 			device.BlendState = BlendState.AlphaBlend;
 
 			// velden
-			float viewingAspectRatio = 1.1f;
-			viewingAspectRatio = (float)device.PresentationParameters.BackBufferWidth / (float)device.PresentationParameters.BackBufferHeight;
+			float viewingAspectRatio = (float)device.PresentationParameters.BackBufferWidth / device.PresentationParameters.BackBufferHeight;
 			// The projection is scaled afterwards by aspect.scaleValue, so the picture follows the
 			// aspect correction used for the background.
 			projectionMatrix2 = Matrix.CreatePerspectiveFieldOfView(
@@ -223,10 +222,9 @@ namespace ModelTest
 
 			Vector3 lightpos = new Vector3( (float)Math.Cos( lightrot ) * 42f, lighty, (float)Math.Sin( lightrot ) * 42f );
 			Matrix worldViewMatrix = Matrix.Identity * Matrix.CreateTranslation(lightpos) * viewMatrix;	// bij effectPhongShading
-			Vector3 lightPosMulView = new Vector3();
 			// This is the light position in view space, i.e. the translation row of
 			// translate(light) * view.
-			lightPosMulView = worldViewMatrix.Translation;
+			Vector3 lightPosMulView = worldViewMatrix.Translation;
 
 			// The demos are rendered before the shared effect parameters below are set. They
 			// receive projection and view directly as arguments.
@@ -282,10 +280,10 @@ namespace ModelTest
 			objectTunnelBuitenMuur.Render( device, Matrix.Identity );
 
 			// Min caps the fade value at 1, so values between 1 and 2 draw fully opaque.
-			effectWervelwind.Parameters["xTransparent"].SetValue(Math.Min(object10transparancy,1f));
+			effectWervelwind.Parameters["xTransparent"].SetValue(Math.Min(respawntransparancy,1f));
 			// The swirl is centred 3 units above the start patch and spins by respawnrotation
 			// around Y.
-			objectRespawn.Render( device, Matrix.CreateRotationY( respawnrotation ) * Matrix.CreateTranslation( this.GenenrateStartPos() + new Vector3( 0f, 3f, 0 ) ) );
+			objectRespawn.Render( device, Matrix.CreateRotationY( respawnrotation ) * Matrix.CreateTranslation( this.GenerateStartPos() + new Vector3( 0f, 3f, 0 ) ) );
 
 			{
 				float gentime = 4f;
@@ -304,8 +302,8 @@ namespace ModelTest
 			Vector3 startvector = new Vector3( -50, 0, 0 );
 			for ( int i = 0; i < lines; i++ )
 			{
-				float startradians = MathHelper.TwoPi * (float)i / (float)lines;
-				float endradians = MathHelper.TwoPi * (float)(i + 1) / (float)lines;
+				float startradians = MathHelper.TwoPi * i / lines;
+				float endradians = MathHelper.TwoPi * (i + 1) / lines;
 				Vector3 p = startvector.Vector3RotateY( startradians );
 				Vector3 p2 = startvector.Vector3RotateY( endradians );
 				{
@@ -347,8 +345,8 @@ namespace ModelTest
 			Vector3 startvector = new Vector3( -35, 0, 0 );
 			for ( int i = 0; i < lines; i++ )
 			{
-				float startradians = MathHelper.TwoPi * (float)i / (float)lines;
-				float endradians = MathHelper.TwoPi * (float)(i + 1) / (float)lines;
+				float startradians = MathHelper.TwoPi * i / lines;
+				float endradians = MathHelper.TwoPi * (i + 1) / lines;
 				Vector3 p = startvector.Vector3RotateY( startradians );
 				Vector3 p2 = startvector.Vector3RotateY( endradians );
 				quakecam.lcLines.lstLines.Add( new Line( p.X, p.Z, p2.X, p2.Z, "red", LineMode.wall ) );
@@ -360,7 +358,7 @@ namespace ModelTest
 		/// the part named "Start". The result is the average of its four corners, i.e. the centre
 		/// of that patch. The constructor calls this before any content is loaded.
 		/// </summary>
-		public Vector3 GenenrateStartPos()
+		public Vector3 GenerateStartPos()
 		{
 			List<TORUSBUMPPART> lstparts = new List<TORUSBUMPPART>();
 			// 254/1024 is about 0.248, 2/1024 short of a quarter. Together with the offsets 0,
@@ -402,8 +400,7 @@ namespace ModelTest
 			// point will not lie on the drawn floor.
 			clsTorusBump obj1 = new clsTorusBump( null, new Vector3(-50,0,0),new Vector3( -35, 0, 0 ), 20, lstparts, false );
 			TORUSBUMPRESULTPART rp = obj1.GetResultPartByName( "Start" );
-			Vector3 retval = (rp.p1 + rp.p2 + rp.p3 + rp.p4) / 4f;
-			return retval;
+			return (rp.p1 + rp.p2 + rp.p3 + rp.p4) / 4f;
 		}
 
 		/// <summary>
@@ -619,7 +616,7 @@ namespace ModelTest
 				List<TORUSPART> lstparts = new List<TORUSPART>();
 				for ( int i = 0; i < 10; i++ )
 				{
-					float jf = (float)i;
+					float jf = i;
 					// The swirl alternates the two part modes across 10 bands, each covering a
 					// tenth of the texture height.
 					bool mode = (i % 2 == 0);

@@ -73,7 +73,7 @@ namespace ModelTest
             {
                 if (doorheight != 0)
                 {
-                    doorheight = (float)Math.Max(0, doorheight - DOORSPEED);
+                    doorheight = Math.Max(0, doorheight - DOORSPEED);
                 }
                 else
                 {
@@ -82,9 +82,9 @@ namespace ModelTest
             } 
             else
             {
-                if (wanteddoorheight > doorheight) doorheight = (float)Math.Min(doorheight + DOORSPEED, wanteddoorheight);
+                if (wanteddoorheight > doorheight) doorheight = Math.Min(doorheight + DOORSPEED, wanteddoorheight);
 
-                if (wanteddoorheight < doorheight) doorheight = (float)Math.Max(doorheight - DOORSPEED, wanteddoorheight);
+                if (wanteddoorheight < doorheight) doorheight = Math.Max(doorheight - DOORSPEED, wanteddoorheight);
             }
         }
 

@@ -10,7 +10,7 @@ namespace ModelTest
 {
     /// <summary>
     /// A flat text banner; the text is stored as a texture of glyph cell coordinates that the
-    /// shader reads, with moleft scrolling it and ypos moving it vertically.
+    /// shader reads, with xpos scrolling it and ypos moving it vertically.
     /// </summary>
     class clsScroller
     {
@@ -66,22 +66,22 @@ namespace ModelTest
 
         public clsScroller(GraphicsDevice device)
         {
-            float gm = 7.4f;
-            float ph = 1;
+            float xwidth = 7.4f;
+            float ywidth = 1;
 
-            float vz = 0;
+            float zlocation = 0;
             // U runs from 1 on the left to 0 on the right, which mirrors the texture horizontally
             // to match the view from negative z.
-            VertexPositionTexture lud = new VertexPositionTexture(new Vector3(-gm, -ph, vz), new Vector2(1, 1));
-            VertexPositionTexture rud = new VertexPositionTexture(new Vector3(gm, -ph, vz), new Vector2(0, 1));
-            VertexPositionTexture lup = new VertexPositionTexture(new Vector3(-gm, ph, vz), new Vector2(1, 0));
-            VertexPositionTexture rup = new VertexPositionTexture(new Vector3(gm, ph, vz), new Vector2(0, 0));
+            VertexPositionTexture lb = new VertexPositionTexture(new Vector3(-xwidth, -ywidth, zlocation), new Vector2(1, 1));
+            VertexPositionTexture rb = new VertexPositionTexture(new Vector3(xwidth, -ywidth, zlocation), new Vector2(0, 1));
+            VertexPositionTexture lt = new VertexPositionTexture(new Vector3(-xwidth, ywidth, zlocation), new Vector2(1, 0));
+            VertexPositionTexture rt = new VertexPositionTexture(new Vector3(xwidth, ywidth, zlocation), new Vector2(0, 0));
 
 
-            lstVertices.Add(lud);
-            lstVertices.Add(rud);
-            lstVertices.Add(lup);
-            lstVertices.Add(rup);
+            lstVertices.Add(lb);
+            lstVertices.Add(rb);
+            lstVertices.Add(lt);
+            lstVertices.Add(rt);
 
             // Two triangles that share the 1-2 diagonal make up the 14.8 x 2 quad.
             lstIndices.Add(0);
@@ -154,8 +154,8 @@ namespace ModelTest
             Color[] lstData = new Color[cx * cy];
 
             //what text to use?
-            string tex = "            Hello sceners. Another demo! Have fun watching it!";
-            int x = 0;
+            string text = "            Hello sceners. Another demo! Have fun watching it!";
+            int textpos = 0;
 
             // Each texel holds one character: red is the column of its glyph cell and green is the
             // row. The text wraps around and repeats until all 65536 texels are filled.
@@ -164,20 +164,20 @@ namespace ModelTest
                 for (int xx = 0; xx < cx; xx++)
                 {
                     //get character
-                    char achar = tex[x];
+                    char achar = text[textpos];
                     //positions in table
                     byte r = (byte)positions.GetXByChar(achar);
-                    byte ig = (byte)positions.GetYByChar(achar);
-                    byte b = (byte)0;
-                    byte a = (byte)255;
+                    byte g = (byte)positions.GetYByChar(achar);
+                    byte b = 0;
+                    byte a = 255;
 
-                    lstData[xx + y * cx] = new Color(r, ig, b, a);
+                    lstData[xx + y * cx] = new Color(r, g, b, a);
                 
                     //next text char
-                    x++;
-                    if (x == tex.Length)
+                    textpos++;
+                    if (textpos == text.Length)
                     {
-                        x = 0;
+                        textpos = 0;
                     }
                 
                 }

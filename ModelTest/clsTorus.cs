@@ -103,15 +103,14 @@ namespace ModelTest
                 for (int j = 0; j < subdiv; j++)
                 {
 
-                    float xt = (float)j;
-                    float yt = (float)i;
+                    float xt = j;
+                    float yt = i;
 
                     Vector3 lp1 = clsExtensions.Lerp(o1, o2, xt / ro); //lerp(float) o1 - o2
                     Vector3 lp2 = clsExtensions.Lerp(o3, o4, xt / ro); //lerp(float) o3 - o4
                     Vector3 p = clsExtensions.Lerp(lp1, lp2, yt / ro); //lerp(float) lp1 - lp2
 
-                    Vector2 uv = new Vector2();
-                    uv = new Vector2(part.x + part.width * (j / ro), part.y + part.height * (i / ro));
+                    Vector2 uv = new Vector2(part.x + part.width * (j / ro), part.y + part.height * (i / ro));
 
                     // Rotation 1 and rotation 2 turn the UV a quarter turn in opposite directions;
                     // any other value leaves it as it is.
@@ -215,12 +214,9 @@ namespace ModelTest
 
         Vector3 Vector3RotateY(Vector3 from, float rot)
         {
-            // The matrix m is never read; the result comes only from the trigonometry below.
-            var m = Matrix.CreateTranslation(from) * Matrix.CreateRotationY(rot);
-
             double dx = from.X;
             double dz = from.Z;
-            float ux = (float)(dx * Math.Cos(rot) + dz * Math.Sin(rot));;
+            float ux = (float)(dx * Math.Cos(rot) + dz * Math.Sin(rot));
             float uz = (float)(-dx * Math.Sin(rot) + dz * Math.Cos(rot));
             return new Vector3(ux, from.Y, uz);
         }

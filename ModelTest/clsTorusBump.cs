@@ -180,7 +180,7 @@ namespace ModelTest
                 }
             // vertexnr must advance by exactly the number of vertices added here, or the next
             // grid's indices point into this one.
-            vertexnr += subdiv * subdiv; ;
+            vertexnr += subdiv * subdiv;
         }
     }
 }

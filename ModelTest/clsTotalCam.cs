@@ -156,20 +156,13 @@ namespace ModelTest
 
         public Vector3 CalcLookatPos()
         {
-            Vector3 lookatver1 = cqcQuakeCam.lookat;
-            Vector3 lookatver3 = special_lookat;
-            Vector3 lookatver4 = lookatver1;
             // The weights add up to 1 at every frame, since each fader ramps up as the one before
             // it ramps down, so the result is a blend and not a scaled vector.
-            return lookatver1 * fader_quakecam + lookatver3 * fader_pos1 + lookatver3 * fader_pos2 + lookatver4 * fader_pos3;
+            return cqcQuakeCam.lookat * fader_quakecam + special_lookat * fader_pos1 + special_lookat * fader_pos2 + cqcQuakeCam.lookat * fader_pos3;
         }
         public Vector3 CalcPosition()
         {
-            Vector3 posver1 = cqcQuakeCam.position;
-            Vector3 posver2 = special_pos1;
-            Vector3 posver3 = special_pos2;
-            Vector3 posver4 = special_pos3;
-            return posver1 * fader_quakecam + posver2 * fader_pos1 + posver3 * fader_pos2 + posver4 * fader_pos3;
+            return cqcQuakeCam.position * fader_quakecam + special_pos1 * fader_pos1 + special_pos2 * fader_pos2 + special_pos3 * fader_pos3;
         }
     }
 }

@@ -171,7 +171,7 @@ namespace ModelTest.Tests
         public void StartPositionIsTheCentreOfTheStartPatchOnTheFloor()
         {
             var screen1 = new clsScreen1(new clsQuakeCam(), new clsVolumeChooser());
-            Vector3 start = screen1.GenenrateStartPos();
+            Vector3 start = screen1.GenerateStartPos();
 
             Vector3 middle = new Vector3(-42.5f, 0, 0).Vector3RotateY(MathHelper.TwoPi * 1.5f / 20);
             Assert.Equal(0f, start.Y);
